@@ -48,14 +48,14 @@ public class BanditBehaviour : EnemyBehaviour
 		startingPerks = new int[] {};
 		availablePerks = new int[] 
 		{ 
-			(int)IPerk.Perk.PERK_ENRAGE, 
-			(int)IPerk.Perk.PERK_EVADE, 
-			(int)IPerk.Perk.PERK_BLEEDING_WOUND, 
-			(int)IPerk.Perk.PERK_SMOKE_CLOUD, 
-			(int)IPerk.Perk.PERK_SMOKE_BOMB, 
-			(int)IPerk.Perk.PERK_HASTE, 
-			(int)IPerk.Perk.PERK_THROW_BACK, 
-			(int)IPerk.Perk.PERK_COUNTERATTACK
+			PerkHelper.RAGE, 
+			PerkHelper.EVASION, 
+			PerkHelper.DOT_BLEED, 
+			PerkHelper.SMOKE_CLOUD, 
+			PerkHelper.SMOKE_BOMB, 
+			PerkHelper.TRAP_HATER, 
+			PerkHelper.THROWBACK, 
+			PerkHelper.UNSTOPABLE
 		};
 
 		// Perk tuning must be copied into the base fields before base.Start reads them.
@@ -90,14 +90,14 @@ public class BanditBehaviour : EnemyBehaviour
 		// Each physics step tries only one of the two smoke abilities, picked at random.
 		if(Random.Range(0, 2) == 0)
 		{
-			if(HasPerk((int)IPerk.Perk.PERK_SMOKE_BOMB))
+			if(HasPerk(PerkHelper.SMOKE_BOMB))
 			{
 				CheckSmokeBomb();
 			}
 		}
 		else
 		{
-			if(HasPerk((int)IPerk.Perk.PERK_SMOKE_CLOUD))
+			if(HasPerk(PerkHelper.SMOKE_CLOUD))
 			{
 				CheckSmokeCloud();
 			}

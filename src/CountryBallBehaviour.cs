@@ -65,24 +65,24 @@ public class CountryBallBehaviour : EnemyBehaviour
 		hat = head.transform.FindChild("EnemyHat");
 		// Added after base.Start, so subclass arrays set before base.Start are extended, not
 		// replaced.
-		availablePerksList.Add((int)IPerk.Perk.PERK_REVIVE);
-		availablePerksList.Add((int)IPerk.Perk.PERK_REGENERATE);
+		availablePerksList.Add(PerkHelper.REVIVAL);
+		availablePerksList.Add(PerkHelper.REGENERATION);
 
-        availablePerksList.Add((int)IPerk.Perk.PERK_EVADE);
-        availablePerksList.Add((int)IPerk.Perk.PERK_ENRAGE);
-        availablePerksList.Add((int)IPerk.Perk.PERK_BLEEDING_WOUND);
-        availablePerksList.Add((int)IPerk.Perk.PERK_HASTE);
+        availablePerksList.Add(PerkHelper.EVASION);
+        availablePerksList.Add(PerkHelper.RAGE);
+        availablePerksList.Add(PerkHelper.DOT_BLEED);
+        availablePerksList.Add(PerkHelper.TRAP_HATER);
         
-        availablePerksList.Add((int)IPerk.Perk.PERK_SLOW_DOWN);
-        availablePerksList.Add((int)IPerk.Perk.PERK_SUPERCAUGHT);
-        availablePerksList.Add((int)IPerk.Perk.PERK_FREEZE);
-        availablePerksList.Add((int)IPerk.Perk.PERK_THROW_BACK);
-        availablePerksList.Add((int)IPerk.Perk.PERK_STEALTH);
+        availablePerksList.Add(PerkHelper.SLOW_DOWN);
+        availablePerksList.Add(PerkHelper.SHARP_EYED);
+        availablePerksList.Add(PerkHelper.UNSTOPABLE);
+        availablePerksList.Add(PerkHelper.THROWBACK);
+        availablePerksList.Add(PerkHelper.STEALTH);
 
         // Body slam only for big countries.
         if(isBigCountry)
 		{
-			availablePerksList.Add((int)IPerk.Perk.PERK_BODY_SLAM);
+			availablePerksList.Add(PerkHelper.BODY_SLAM);
 		}
 
 		enragedDmgBonus = rageDmgBonus;
@@ -113,7 +113,7 @@ public class CountryBallBehaviour : EnemyBehaviour
 			return;
 		}
 		
-		if(HasPerk((int)IPerk.Perk.PERK_BODY_SLAM))
+		if(HasPerk(PerkHelper.BODY_SLAM))
 		{
 			// During a slam the animator is off so head position can be driven by hand.
 			if(isBodySlamLaunched)

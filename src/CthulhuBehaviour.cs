@@ -68,7 +68,7 @@ public class CthulhuBehaviour : EnemyBehaviour
         // The field values below are copied into the base-class fields before base.Start(), which
         // is expected to read them.
         startingPerks = new int[] { };
-        availablePerks = new int[] { 10, 2, Perks.PoisonSpit, Perks.MagicBarrier, Perks.InkCloud, 14, 16, 20, 21, 22, Perks.BodySlam };
+        availablePerks = new int[] { 10, 2, PerkHelper.POISONSPIT, PerkHelper.MAGIC_BARRIER, PerkHelper.INK_CLOUD, 14, 16, 20, 21, 22, PerkHelper.BODY_SLAM };
 
         poisonDrop = poisonObject;
         poisonDropDelay = poisonDelay;
@@ -120,7 +120,7 @@ public class CthulhuBehaviour : EnemyBehaviour
         if (isDead || Singleton<GameController>.Instance.isControlDisabled())
             return;
 
-        if (HasPerk(Perks.BodySlam))
+        if (HasPerk(PerkHelper.BODY_SLAM))
         {
             if (isBodySlamLaunched)
             {
@@ -182,7 +182,7 @@ public class CthulhuBehaviour : EnemyBehaviour
             }
         }
 
-        if (HasPerk(Perks.InkCloud))
+        if (HasPerk(PerkHelper.INK_CLOUD))
         {
             CheckInkCloud();
         }
@@ -246,7 +246,7 @@ public class CthulhuBehaviour : EnemyBehaviour
             {
                 // Spit is used only at or beyond melee range, so it does not overlap the tentacle
                 // attack.
-                if (HasPerk(Perks.PoisonSpit) && (Time.time - lastSpit > spitReload) && (toTarget.magnitude >= attackDistance))
+                if (HasPerk(PerkHelper.POISONSPIT) && (Time.time - lastSpit > spitReload) && (toTarget.magnitude >= attackDistance))
                 {
                     Spit();
                     lastSpit = Time.time;
@@ -294,7 +294,7 @@ public class CthulhuBehaviour : EnemyBehaviour
                     
             if (!isStunned && !isBusy)
             {
-                if (HasPerk(Perks.MagicBarrier))
+                if (HasPerk(PerkHelper.MAGIC_BARRIER))
                 {
                     // The barrier triggers when the health fraction falls below
                     // barrierHealthTreshold. With a threshold of 0.3 and maxHealth 100, it

@@ -16,7 +16,7 @@ public class SmokeCountryBehaviour : CountryBallBehaviour
 	{
 		startingPerks = new int[] {};
 		// Set before base.Start, which appends the common country perks to these.
-		availablePerks = new int[] {  (int)IPerk.Perk.PERK_SMOKE_CLOUD };
+		availablePerks = new int[] {  PerkHelper.SMOKE_CLOUD };
 
 		base.Start();
 	}
@@ -29,7 +29,7 @@ public class SmokeCountryBehaviour : CountryBallBehaviour
 			return;
 		}
 		
-		if(HasPerk((int)IPerk.Perk.PERK_SMOKE_CLOUD))
+		if(HasPerk(PerkHelper.SMOKE_CLOUD))
 		{
 			CheckSmokeCloud();
 		}

@@ -66,7 +66,7 @@ public class StatisticsHelper : Singleton<StatisticsHelper> {
 		AchievementHelper.Instance.statisticsEvent.Invoke(m);
 	}
 
-	public void UpdateMetric(string name, float value, int type = Metric.TYPE_DEFAULT) {
+	public void UpdateMetric(string name, float value = 1, int type = Metric.TYPE_DEFAULT) {
 		Metric m = FindMetricByNameOrCreate(name, type);
 		m.current += value;
 

@@ -19,7 +19,7 @@ public class TeleportingCountryBehaviour : CountryBallBehaviour
 		// Set before base.Start so the common country perks are appended afterward.
 		availablePerks = new int[] 
 		{ 
-			(int)IPerk.Perk.PERK_SMOKE_BOMB
+			PerkHelper.SMOKE_BOMB
 		};
 		base.Start();
 	}
@@ -32,7 +32,7 @@ public class TeleportingCountryBehaviour : CountryBallBehaviour
 			return;
 		}
 
-		if(HasPerk((int)IPerk.Perk.PERK_SMOKE_BOMB))
+		if(HasPerk(PerkHelper.SMOKE_BOMB))
 		{
 			CheckSmokeBomb();
 		}

@@ -1,0 +1,109 @@
+// Stands in for the Unity engine: Input state set by the host, KeyCode and Cursor.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		static string typed = "";
+
+		// ---- set by the host ----
+		public static void SetKey(KeyCode key, bool isHeld)
+		{
+			if (isHeld && held.Add(key)) down.Add(key);
+			else if (!isHeld && held.Remove(key)) up.Add(key);
+		}
+		public static void SetAxis(string axis, float value) => axes[axis] = value;
+		public static void SetInputString(string s) => typed = s ?? "";
+		public static Vector3 mousePosition { get; set; }
+
+		internal static void EndFrame() { down.Clear(); up.Clear(); typed = ""; }
+		internal static void Reset() { held.Clear(); EndFrame(); axes.Clear(); mousePosition = Vector3.zero; }
+
+		// ---- read by the scripts ----
+		public static bool GetKey(KeyCode key) => held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+		public static bool GetKey(string name) => GetKey(Key(name));
+		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
+		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
+		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+		public static bool anyKey => held.Count > 0;
+		public static bool anyKeyDown => down.Count > 0 || typed.Length > 0; // typed text comes from key presses
+		public static string inputString => typed;
+
+		// An axis set by the host wins; Horizontal and Vertical otherwise follow the arrows and WASD as the default input manager does.
+		public static float GetAxisRaw(string axis)
+		{
+			if (axes.TryGetValue(axis, out var v) && v != 0f) return v;
+			if (axis == "Horizontal") return Dir(KeyCode.RightArrow, KeyCode.D) - Dir(KeyCode.LeftArrow, KeyCode.A);
+			if (axis == "Vertical") return Dir(KeyCode.UpArrow, KeyCode.W) - Dir(KeyCode.DownArrow, KeyCode.S);
+			return 0f;
+		}
+		public static float GetAxis(string axis) => GetAxisRaw(axis);
+		static float Dir(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
+
+		static KeyCode Key(string name)
+		{
+			name = name.Trim().ToLowerInvariant();
+			switch (name)
+			{
+				case "space": return KeyCode.Space;
+				case "return": case "enter": return KeyCode.Return;
+				case "escape": return KeyCode.Escape;
+				case "up": return KeyCode.UpArrow;
+				case "down": return KeyCode.DownArrow;
+				case "left": return KeyCode.LeftArrow;
+				case "right": return KeyCode.RightArrow;
+				case "left shift": return KeyCode.LeftShift;
+				case "right shift": return KeyCode.RightShift;
+				case "left ctrl": return KeyCode.LeftControl;
+				case "right ctrl": return KeyCode.RightControl;
+				case "left alt": return KeyCode.LeftAlt;
+				case "right alt": return KeyCode.RightAlt;
+				case "tab": return KeyCode.Tab;
+				case "backspace": return KeyCode.Backspace;
+			}
+			if (name.Length == 1 && name[0] >= 'a' && name[0] <= 'z') return KeyCode.A + (name[0] - 'a');
+			if (name.Length == 1 && name[0] >= '0' && name[0] <= '9') return KeyCode.Alpha0 + (name[0] - '0');
+			if (name.StartsWith("mouse ") && int.TryParse(name.Substring(6), out int m)) return KeyCode.Mouse0 + m;
+			if (Enum.TryParse(name, true, out KeyCode k)) return k;
+			throw new ArgumentException($"Input Key named: {name} is unknown");
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+		Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+		LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+		KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
+		Numlock = 300, CapsLock, ScrollLock, RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+		RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311, RightWindows = 312,
+		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
+		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6,
+		JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11, JoystickButton12, JoystickButton13,
+		JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17, JoystickButton18, JoystickButton19,
+	}
+
+	public enum CursorLockMode { None, Locked, Confined }
+
+	public static class Cursor
+	{
+		public static bool visible { get; set; } = true;
+		public static CursorLockMode lockState { get; set; }
+	}
+}
