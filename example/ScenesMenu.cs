@@ -367,7 +367,6 @@ public static partial class Scenes
 
 		GameObject start = Ui("StartMenuPanel", m);
 		start.AddComponent<Animator>();
-		Txt("Title", start.transform, "Dungeon Rift");
 		Btn("StartGameButton", start.transform, "Start", () => menu.StartGame());
 		Btn("CharacterSelectButton", start.transform, "Characters", () => menu.LaunchGameConfig());
 		Btn("EnterTheVaultButton", start.transform, "Enter the Vault", () => menu.EnterTheVault());

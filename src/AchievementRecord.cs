@@ -8,6 +8,10 @@ public class AchievementRecord
 {
 	public string name;
 	public int progress;
+
+	/// <summary>
+	/// Progress is not set here, so new records start at zero.
+	/// </summary>
 	public AchievementRecord (string name)
 	{
 		this.name = name;
