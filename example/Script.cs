@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The input interpreter: one command a line, "#" comments and blank lines ignored.
 /// frames N | press KEY | release KEY | tap KEY | axis NAME VALUE | mouse X Y | type TEXT |
-/// click NAME | slider NAME VALUE | hover NAME | unhover NAME | platform NAME | quit
+/// click NAME | slider NAME VALUE | hover NAME | unhover NAME | platform NAME | seed N | quit
 /// </summary>
 public static class Script
 {
@@ -109,6 +109,10 @@ public static class Script
 			case "platform":
 				if (a.Length != 1 || !Enum.TryParse(a[0], true, out RuntimePlatform p) || int.TryParse(a[0], out _)) return "unknown platform";
 				Application.platform = p;
+				return null;
+			case "seed":
+				if (a.Length != 1 || !int.TryParse(a[0], out int seed)) return "usage: seed N";
+				UnityEngine.Random.InitState(seed);
 				return null;
 			case "quit":
 				quit = true;

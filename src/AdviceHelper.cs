@@ -53,13 +53,11 @@ public class AdviceHelper : Singleton<AdviceHelper>
 					for (int i = 0; i < advicesToShow.Count; i++) {
 						if (!advicesToShow [i].forceShow) {
 							advicesToShow.Insert (i, advice);
-							
-							// This early return skips setting shownTS, so an advice inserted
-							// mid-queue keeps its old timestamp.
+							advice.shownTS = Mathf.Max (Time.time, pauseFinishTS);
 							return;
 						}
 					}
-					advicesToShow.Insert (0, advice);
+					advicesToShow.Add (advice);
 				} else {
 					advicesToShow.Add (advice);
 				}

@@ -318,14 +318,14 @@ public class EnemyBehaviour : MonoBehaviour {
 		}
 
 		// Regeneration starts only after regenerationDelay seconds without damage and ticks once
-		// every regenerationDelay; regenerationPeriod is not used for the spacing.
+		// every regenerationPeriod.
 		if (HasPerk (8) && health < maxHealth && Time.time > lastDamageTakenTS + regenerationDelay &&
 			Time.time > nextRegeneration) {
 
 			health += maxHealth * healthPercentPerRegeneration;
 			health = Mathf.Clamp (health, 0f, maxHealth);
 
-			nextRegeneration = Time.time + regenerationDelay;
+			nextRegeneration = Time.time + regenerationPeriod;
 			healthBar.SetCurrent (health);
 		}
 	}

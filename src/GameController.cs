@@ -309,6 +309,7 @@ public class GameController : Singleton<GameController>
                 int expForStage = expForThisRun - givedExp;
                 Debug.Log("You've got " + expForStage + " exp for this stage!");
                 ProgressionHelper.Instance.AddExp(expForStage);
+                givedExp = expForThisRun;
                 return;
             }
 
@@ -379,8 +380,8 @@ public class GameController : Singleton<GameController>
 
             forceControlDisabling = true;
             StatisticsHelper.Instance.SetMetric("Run time", GetRunTime());
-            // The run end reached through FinishLevel at maxLevels has already added this same
-            // amount, and givedExp is not updated there.
+            // FinishLevel at maxLevels has already paid the run and recorded it in givedExp, so
+            // this adds nothing more.
             int expForStage = expForThisRun - givedExp;
             ProgressionHelper.Instance.AddExp(expForStage);
 
