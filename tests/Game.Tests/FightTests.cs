@@ -214,7 +214,7 @@ public class FightTests
 		Play.Input("press Mouse1\nframes 100\nrelease Mouse1\nframes 20");
 		Assert.False(p.secondaryWeapon);
 		Assert.True(p.GetComponentsInChildren<SecondaryWeaponController>().Single() == backup);
-		Assert.NotEmpty(GameObject.Find("SplashObjects").transform.Cast<Transform>().Where(t => t.name.StartsWith("BurntScroll")));
+		Assert.Contains(GameObject.Find("SplashObjects").transform.Cast<Transform>(), t => t.name.StartsWith("BurntScroll"));
 	}
 
 	[Fact]
