@@ -19,7 +19,15 @@ public static partial class Scenes
 
 		Transform objects = Build.Go("Objects").transform;
 		LevelObject("Floor", objects, LevelObjectBehaviour.ObjectType.Floor, "floor_dungeon");
-		LevelObject("Walls", objects, LevelObjectBehaviour.ObjectType.Walls, "walls_dungeon");
+		GameObject walls = LevelObject("Walls", objects, LevelObjectBehaviour.ObjectType.Walls, "walls_dungeon");
+		// The room's edge: solid boxes just outside its 19 x 19 tiles, which run from -9.5 to 9.5.
+		walls.layer = GamePrefabs.WallLayer;
+		foreach (Vector2 side in new[] { Vector2.up, Vector2.down, Vector2.left, Vector2.right })
+		{
+			BoxCollider2D edge = walls.AddComponent<BoxCollider2D>();
+			edge.offset = side * 10f;
+			edge.size = side.x == 0f ? new Vector2(21f, 1f) : new Vector2(1f, 21f);
+		}
 		Build.Go("LevelObjects");
 		Build.Go("Traps");
 		Build.Go("TemporaryObjects");
@@ -42,11 +50,12 @@ public static partial class Scenes
 		GamePrefabs.WireMenuScene();
 	}
 
-	static void LevelObject(string name, Transform parent, LevelObjectBehaviour.ObjectType type, string sprite)
+	static GameObject LevelObject(string name, Transform parent, LevelObjectBehaviour.ObjectType type, string sprite)
 	{
 		GameObject go = Build.Go(name, parent);
 		go.AddComponent<SpriteRenderer>().sprite = Build.Sprite(sprite);
 		go.AddComponent<LevelObjectBehaviour>().type = type;
+		return go;
 	}
 
 	// ---- managers ----

@@ -46,6 +46,7 @@ namespace UnityEngine
 
 		public static void RunFrame()
 		{
+			FlushDestroys(); // what was destroyed between frames is gone before the next one begins
 			Time.BeginFrame(FrameTime);
 			while (Time.BeginFixedStep())
 			{

@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: 2D colliders, overlap messages and raycasts. Nothing pushes anything.
+// Stands in for the Unity engine: 2D colliders, overlap messages and raycasts. Solid colliders without a body keep
+// bodies out; no forces, no velocities, no body against body.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,6 +151,14 @@ namespace UnityEngine
 					if (boxes[i].min.x > boxes[j].max.x || boxes[j].min.x > boxes[i].max.x || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y) continue;
 					if (WorldShape.Overlap(shapes[i], shapes[j])) now.Add((a, b, trigger));
 				}
+			// A body's solid collider is moved out of a solid collider without a body, the shortest way; the pair was
+			// found touching first, so its collision messages still come.
+			foreach (var (a, b, trigger) in now)
+			{
+				if (trigger || (a.attachedRigidbody == null) == (b.attachedRigidbody == null)) continue;
+				Collider2D body = a.attachedRigidbody != null ? a : b, solid = body == a ? b : a;
+				body.attachedRigidbody.transform.position += (Vector3)WorldShape.Out(body.Shape(), solid.Shape());
+			}
 			var before = new HashSet<(Collider2D, Collider2D, bool)>(contacts);
 			var after = new HashSet<(Collider2D, Collider2D, bool)>(now);
 			var old = contacts;
@@ -243,6 +252,28 @@ namespace UnityEngine
 					return false;
 				}
 				return !Separated(s.poly, o.poly) && !Separated(o.poly, s.poly);
+			}
+
+			// How far a circle must move to leave a convex polygon, the shortest way (the scenes' bodies and solids).
+			public static Vector2 Out(WorldShape s, WorldShape o)
+			{
+				if (s.poly != null || o.poly == null) return Vector2.zero;
+				Vector2 c = s.center, push = Vector2.zero;
+				bool inside = o.Contains(c);
+				float best = float.MaxValue;
+				for (int i = 0; i < o.poly.Length; i++)
+				{
+					Vector2 a = o.poly[i], b = o.poly[(i + 1) % o.poly.Length], q = Closest(a, b, c);
+					if (inside)
+					{
+						var n = new Vector2(a.y - b.y, b.x - a.x).normalized;
+						if (Vector2.Dot(n, a - o.center) < 0) n = -n;
+						float depth = Vector2.Dot(a - c, n) + s.radius;
+						if (depth < best) { best = depth; push = n * depth; }
+					}
+					else if ((c - q).sqrMagnitude < best) { best = (c - q).sqrMagnitude; push = (c - q).normalized * (s.radius - (c - q).magnitude); }
+				}
+				return push;
 			}
 
 			static bool Separated(Vector2[] p, Vector2[] q)

@@ -189,6 +189,34 @@ public class FightTests
 	}
 
 	[Fact]
+	public void PillarsAndTheRoomsEdgeStopThePlayerAndAShotAtTheWallLandsInsideTheRoom()
+	{
+		UnityEngine.Random.InitState(5);
+		Play.ToMenu();
+		Play.StartRun();
+		PlayerController p = Play.Player;
+		Fighter.KillAllBut();
+		Bounds[] solids = Play.Solids();
+		Vector3 pillar = UnityEngine.Object.FindObjectsOfType<LevelObjectBehaviour>().Where(o => o.type == LevelObjectBehaviour.ObjectType.SmallPillar)
+			.Select(o => o.transform.position).First(t => Play.Free(t + Vector3.left, solids));
+		Play.WalkTo(pillar + Vector3.left);
+		Play.Input("axis Horizontal 1\nframes 50\naxis Horizontal 0\nframes 1");
+		Assert.Equal(pillar.x - 0.75f, p.transform.position.x, 0.01f); // the pillar's half tile and the player's radius
+
+		Vector3 below = Enumerable.Range(-9, 19).Select(x => new Vector3(x, 7)).First(t => Play.Free(t, solids) && Play.Free(t + Vector3.up, solids) && Play.Free(t + Vector3.up * 2, solids));
+		Play.WalkTo(below);
+		p.ChangeSecondary(GamePrefabs.Crossbow, 1);
+		Fighter.Aim(below + Vector3.up * 5);
+		Play.Input("press Mouse1\nframes 70\nrelease Mouse1\nframes 60");
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ProjectileBehaviour>());
+		Transform spot = UnityEngine.Object.FindObjectsOfType<Transform>().Single(t => t.name == "PickableBolt(Clone)" || t.name == "BrokenBolt(Clone)");
+		Assert.InRange(spot.position.y, 8.5f, 9.5f);
+
+		Play.Input("axis Vertical 1\nframes 50\naxis Vertical 0\nframes 1");
+		Assert.Equal(9.25f, p.transform.position.y, 0.01f);
+	}
+
+	[Fact]
 	public void WithoutAmmoTheBackupStoneIsThrownAndSpentMagicIsDropped()
 	{
 		UnityEngine.Random.InitState(5);
@@ -283,13 +311,8 @@ public class FightTests
 		p.health = 15;
 		SpikesTrapBehaviour trap = UnityEngine.Object.FindObjectsOfType<SpikesTrapBehaviour>()
 			.OrderBy(t => Vector2.Distance(t.transform.position, p.transform.position)).First();
-		for (int f = 0; f < 400 && !p.isDead; f++)
-		{
-			Vector2 d = trap.transform.position - p.transform.position;
-			Input.SetAxis("Horizontal", Mathf.Abs(d.x) > 0.05f ? Mathf.Sign(d.x) : 0);
-			Input.SetAxis("Vertical", Mathf.Abs(d.y) > 0.05f ? Mathf.Sign(d.y) : 0);
-			EngineHost.RunFrame();
-		}
+		Play.WalkTo(trap.transform.position, () => p.isDead);
+		for (int f = 0; f < 200 && !p.isDead; f++) EngineHost.RunFrame();
 		Assert.True(p.isDead);
 		Assert.Equal(-5, p.health);
 		Transform info = GameObject.Find("GameOverInfoPanel").transform;

@@ -26,15 +26,7 @@ public class LevelFinishTests
 		Assert.True(Game.isFinishingLevel);
 	}
 
-	static void WalkIntoPortal()
-	{
-		for (int i = 0; i < 600 && !Game.isFinishingLevel && Vector2.Distance(Portal.transform.position, Play.Player.transform.position) > 0.15f; i++)
-		{
-			Vector3 d = Portal.transform.position - Play.Player.transform.position;
-			Play.Input("axis Horizontal " + (Mathf.Abs(d.x) > 0.1f ? Mathf.Sign(d.x) : 0) + "\naxis Vertical " + (Mathf.Abs(d.y) > 0.1f ? Mathf.Sign(d.y) : 0) + "\nframes 1");
-		}
-		Play.Input("axis Horizontal 0\naxis Vertical 0\nframes 2");
-	}
+	static void WalkIntoPortal() => Play.WalkTo(Portal.transform.position, () => Game.isFinishingLevel);
 
 	static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 

@@ -5,17 +5,6 @@ using Xunit;
 
 public class LootTests
 {
-	/// <summary>Walks the player by the arrow axes to the point, or until the player is gone.</summary>
-	internal static void WalkTo(Vector3 to)
-	{
-		for (int i = 0; i < 600 && GameObject.FindWithTag("Player") && Vector2.Distance(to, Play.Player.transform.position) > 0.15f; i++)
-		{
-			Vector3 d = to - Play.Player.transform.position;
-			Play.Input("axis Horizontal " + (Mathf.Abs(d.x) > 0.1f ? Mathf.Sign(d.x) : 0) + "\naxis Vertical " + (Mathf.Abs(d.y) > 0.1f ? Mathf.Sign(d.y) : 0) + "\nframes 1");
-		}
-		Play.Input("axis Horizontal 0\naxis Vertical 0\nframes 2");
-	}
-
 	static GameObject Content(Component holder)
 	{
 		Transform pivot = holder.transform.FindChild("PickUpPivot");
@@ -31,7 +20,7 @@ public class LootTests
 		if (start == null) Play.StartRun(); else Play.Input(start);
 		Play.Player.godMode = true;
 		chest = Object.FindObjectsOfType<ChestBehaviour>().First();
-		WalkTo(chest.transform.position);
+		Play.WalkTo(chest.transform.position);
 		return Play.Player;
 	}
 
@@ -155,7 +144,7 @@ public class LootTests
 			player.health = 40;
 			player.weaponController.currentResource = 5;
 			player.secondaryWeaponController.currentAmmo = 2;
-			WalkTo(bag.transform.position);
+			Play.WalkTo(bag.transform.position);
 			Play.Input("tap E\nframes 10\ntap E\nframes 5");
 			float[] expected = {
 				k == 0 ? 2 : 0, // a potion gives two, up to the bottle
@@ -191,11 +180,11 @@ public class LootTests
 		Assert.Equal(new[] { 1, 4 }, fallen.Select(c => c.crownClass));
 		Assert.Same(crowns.crowns[4], fallen[1].GetComponentInChildren<SpriteRenderer>().sprite);
 
-		WalkTo(fallen[0].transform.position);
+		Play.WalkTo(fallen[0].transform.position);
 		Play.Input("tap E\nframes 5");
 		Assert.Equal((true, 1, 15f), (player.isCrownOn, player.crownClass, player.crownHealth));
 		player.Damage(5); // taken by the crown
-		WalkTo(fallen[1].transform.position);
+		Play.WalkTo(fallen[1].transform.position);
 		Play.Input("tap E\nframes 5");
 		Assert.Equal((4, 30f), (player.crownClass, player.crownHealth));
 		FallenCrownBehaviour whole = Object.FindObjectOfType<FallenCrownBehaviour>();

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +50,47 @@ static class Play
 	{
 		Assert.Equal(0, Script.Run(lines));
 	}
+
+	/// <summary>
+	/// Walks the player by the arrow axes along the free tiles (no solid collider on the tile's centre) to the point,
+	/// until it gets there, is stopped by what stands there, is gone or done says so.
+	/// </summary>
+	public static void WalkTo(Vector3 to, Func<bool> done = null)
+	{
+		Bounds[] solids = Solids();
+		Func<(int x, int y), bool> free = t => Free(new Vector3(t.x, t.y), solids);
+		(int x, int y) start = Tile(Player.transform.position), goal = Tile(to);
+		var from = new Dictionary<(int x, int y), (int x, int y)> { [start] = start };
+		var queue = new Queue<(int x, int y)>(new[] { start });
+		while (queue.Count > 0 && !from.ContainsKey(goal))
+		{
+			var t = queue.Dequeue();
+			foreach (var n in new[] { (t.x, t.y + 1), (t.x, t.y - 1), (t.x - 1, t.y), (t.x + 1, t.y) })
+				if (!from.ContainsKey(n) && (n == goal || free(n))) { from[n] = t; queue.Enqueue(n); }
+		}
+		var path = new List<Vector3> { to };
+		for (var t = goal; from.ContainsKey(t) && t != start; t = from[t]) path.Insert(0, new Vector3(t.x, t.y));
+		foreach (Vector3 point in path)
+		{
+			for (int i = 0; i < 300 && GameObject.FindWithTag("Player") && !(done?.Invoke() ?? false); i++)
+			{
+				Vector3 at = Player.transform.position, d = point - at;
+				if (Mathf.Abs(d.x) <= 0.1f && Mathf.Abs(d.y) <= 0.1f) break;
+				Input("axis Horizontal " + (Mathf.Abs(d.x) > 0.1f ? Mathf.Sign(d.x) : 0) + "\naxis Vertical " + (Mathf.Abs(d.y) > 0.1f ? Mathf.Sign(d.y) : 0) + "\nframes 1");
+				if (i > 0 && GameObject.FindWithTag("Player") && Player.transform.position == at) break;
+			}
+		}
+		Input("axis Horizontal 0\naxis Vertical 0\nframes 2");
+	}
+
+	/// <summary>The bounds of the solid colliders without a body: pillars, chests, the room's walls.</summary>
+	public static Bounds[] Solids() => UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == null).Select(c => c.bounds).ToArray();
+
+	/// <summary>Whether the tile centred on the point is in the room and no solid stands on it.</summary>
+	public static bool Free(Vector3 t, Bounds[] solids) =>
+		Math.Abs(t.x) <= 9 && Math.Abs(t.y) <= 9 && !solids.Any(b => t.x > b.min.x && t.x < b.max.x && t.y > b.min.y && t.y < b.max.y);
+
+	static (int x, int y) Tile(Vector3 p) => ((int)Math.Round(p.x), (int)Math.Round(p.y));
 
 	public static T Find<T>() where T : UnityEngine.Object
 	{

@@ -25,7 +25,7 @@ public class VaultTests
 		Assert.Equal((0, 0, 0), (Object.FindObjectsOfType<EnemyBehaviour>().Length, Object.FindObjectsOfType<ChestBehaviour>().Length, Object.FindObjectsOfType<TrapBehaviour>().Length));
 		Assert.True(PortalBehaviour.Instance.isActive);
 
-		LootTests.WalkTo(PortalBehaviour.Instance.transform.position);
+		Play.WalkTo(PortalBehaviour.Instance.transform.position);
 		Play.Input("frames 250");
 		Assert.Equal((false, false, false), (GameController.Instance.isEnteringTheVault, GameController.Instance.isControlDisabled(), PortalBehaviour.Instance.isActive));
 		Assert.Equal((6, 0), (Object.FindObjectsOfType<EnemyBehaviour>().Length, Placed().Length));
@@ -45,7 +45,7 @@ public class VaultTests
 		Collectible collectible = Collectibles.First(c => c.name == placed.name);
 		Assert.False(collectible.isUnlocked);
 
-		LootTests.WalkTo(placed.transform.position);
+		Play.WalkTo(placed.transform.position);
 		Assert.Equal((true, 1, false, true), (collectible.isUnlocked, CollectibleHelper.Instance.GetNumberOfUnlocked(), (bool)placed, MainMenu.Instance.VaultPanel.activeSelf));
 		Assert.Equal(collectible.name, GameObject.Find("CollectibleText").GetComponent<Text>().text);
 		Assert.Equal(collectible.flavorText, GameObject.Find("CollectibleDescr").GetComponent<Text>().text);
