@@ -23,8 +23,6 @@ namespace UnityEngine
 				return new Bounds(new Vector3((min.x + max.x) / 2f, (min.y + max.y) / 2f, transform.position.z), new Vector3(max.x - min.x, max.y - min.y, 0f));
 			}
 		}
-		public bool OverlapPoint(Vector2 point) => Shape().Contains(point);
-		public bool IsTouching(Collider2D other) => Physics2D.Touching(this, other);
 
 		// World shape: a convex polygon (box) or a circle.
 		internal virtual Physics2D.WorldShape Shape() => new Physics2D.WorldShape { center = transform.position };
@@ -53,64 +51,27 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
-	// Holds the body's state only: nothing moves it.
+	// A body: the physics step keeps its solid colliders out of the solid colliders without one. Nothing else moves it.
 	public class Rigidbody2D : Component
 	{
-		public Vector2 velocity;
-		public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag = 0.05f;
-		public RigidbodyType2D bodyType;
-		public bool simulated = true, freezeRotation;
-		public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-		public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-		public float rotation { get => transform.eulerAngles.z; set => transform.rotation = Quaternion.Euler(0f, 0f, value); }
-		public void MovePosition(Vector2 p) => position = p;
-		public void MoveRotation(float angle) => rotation = angle;
-		public void AddForce(Vector2 force) { }
+		public float gravityScale = 1f;
+		public bool freezeRotation;
 	}
-
-	public struct ContactPoint2D { public Vector2 point, normal; }
 
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public Rigidbody2D rigidbody => collider.attachedRigidbody;
-		public Vector2 relativeVelocity => Vector2.zero;
-		public ContactPoint2D[] contacts => new ContactPoint2D[0];
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
-	}
-
-	public struct LayerMask
-	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-		public static int NameToLayer(string name) => Array.IndexOf(names, name) is int i && i >= 0 && name != "" ? i : -1;
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
-		public static int GetMask(params string[] layers) => layers.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
 	}
 
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2), AllLayers = -1, IgnoreRaycastLayer = 1 << 2;
-		public static bool queriesHitTriggers = true, queriesStartInColliders = true;
-
 		static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
 		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 		static List<(Collider2D a, Collider2D b, bool trigger)> contacts = new List<(Collider2D, Collider2D, bool)>();
@@ -118,17 +79,8 @@ namespace UnityEngine
 		// The layer matrix is a project setting: it survives EngineHost.Start.
 		internal static void Reset() { ignored.Clear(); contacts.Clear(); }
 
-		public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true)
-		{
-			if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
-		}
-		public static bool GetIgnoreCollision(Collider2D a, Collider2D b) => ignored.Contains((a, b));
-		public static void IgnoreLayerCollision(int l1, int l2, bool ignore = true)
-		{
-			if (ignore) { ignoredLayers.Add((l1, l2)); ignoredLayers.Add((l2, l1)); } else { ignoredLayers.Remove((l1, l2)); ignoredLayers.Remove((l2, l1)); }
-		}
-		public static bool GetIgnoreLayerCollision(int l1, int l2) => ignoredLayers.Contains((l1, l2));
-		internal static bool Touching(Collider2D a, Collider2D b) => contacts.Any(c => (c.a == (object)a && c.b == (object)b) || (c.a == (object)b && c.b == (object)a));
+		public static void IgnoreCollision(Collider2D a, Collider2D b) { ignored.Add((a, b)); ignored.Add((b, a)); }
+		public static void IgnoreLayerCollision(int l1, int l2) { ignoredLayers.Add((l1, l2)); ignoredLayers.Add((l2, l1)); }
 
 		static IEnumerable<Collider2D> Live() => EngineHost.colliders.Where(c => Object.Alive(c) && c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.isPrefab);
 
@@ -178,39 +130,26 @@ namespace UnityEngine
 		static void Send(Collider2D self, Collider2D other, bool trigger, string message)
 		{
 			if (!Object.Alive(self) || ReferenceEquals(other.gameObject, null)) return;
-			object arg = trigger ? other : (object)new Collision2D { collider = other, otherCollider = self };
+			object arg = trigger ? other : (object)new Collision2D { collider = other };
 			foreach (var comp in self.gameObject.components.ToArray())
 				if (comp is MonoBehaviour && Object.Alive(comp)) EngineHost.Send(comp, message, arg);
 		}
 
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-			=> RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth).FirstOrDefault();
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
+		// The nearest collider on the layers of the mask that the segment meets (triggers too; one the origin is in at 0).
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			var dir = direction.normalized;
-			var hits = new List<RaycastHit2D>();
-			if (dir == Vector2.zero) return hits.ToArray();
+			var hit = new RaycastHit2D();
+			if (dir == Vector2.zero) return hit;
+			float best = float.MaxValue;
 			foreach (var c in Live())
 			{
-				float z = c.transform.position.z;
-				if ((layerMask & (1 << c.gameObject.layer)) == 0 || z < minDepth || z > maxDepth) continue;
-				if (c.isTrigger && !queriesHitTriggers) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				var t = c.Shape().Ray(origin, dir, distance);
-				if (t == null || (t == 0f && !queriesStartInColliders)) continue;
-				hits.Add(new RaycastHit2D { collider = c, distance = t.Value, point = origin + dir * t.Value, normal = -dir, fraction = float.IsInfinity(distance) ? 0f : t.Value / distance });
+				if (t != null && t < best) { best = t.Value; hit.collider = c; }
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hit;
 		}
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, (end - start).magnitude, layerMask);
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => Live().FirstOrDefault(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(point));
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			var probe = new WorldShape { center = point, radius = radius };
-			return Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && WorldShape.Overlap(probe, c.Shape())).ToArray();
-		}
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) => OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
 
 		internal struct WorldShape
 		{
