@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: Application, Debug, RuntimePlatform and SceneManager.
+// Stands in for the Unity engine: Application, Debug and RuntimePlatform.
 using System;
 using System.IO;
 
@@ -13,11 +13,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
-		public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
-		public static bool isPlaying => true;
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static string persistentDataPath
 		{
@@ -37,7 +32,6 @@ namespace UnityEngine
 				return string.IsNullOrEmpty(p) ? Path.Combine(AppContext.BaseDirectory, "StreamingAssets") : p;
 			}
 		}
-		public static string dataPath => AppContext.BaseDirectory;
 
 		// Loads at the end of the frame: the scene's objects are destroyed and the host's builder for the scene runs.
 		public static void LoadLevel(int index) => EngineHost.pendingLevel = index;
@@ -50,29 +44,13 @@ namespace UnityEngine
 	{
 		static string Text(object message) => message == null ? "Null" : message.ToString();
 		public static void Log(object message) => Console.Out.WriteLine(Text(message));
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogWarning(object message) => Console.Out.WriteLine(Text(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Out.WriteLine(Text(message));
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogException(Exception exception) => EngineHost.Report(exception);
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public int buildIndex { get; internal set; }
-		public string name => buildIndex.ToString();
-	}
-
-	public static class SceneManager
-	{
-		public static void LoadScene(int sceneBuildIndex) => Application.LoadLevel(sceneBuildIndex);
-		public static Scene GetActiveScene() => new Scene { buildIndex = Application.loadedLevel };
-	}
+	// GameController names this namespace in a using; nothing in it is called.
+	public static class SceneManager { }
 }

@@ -12,23 +12,11 @@ namespace UnityEngine
 		public Transform transform => go?.transform;
 		public string tag { get => go.tag; set => go.tag = value; }
 		public override string name { get => go?.name; set => go.name = value; }
-		public bool CompareTag(string t) => go.CompareTag(t);
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
-		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
 
 		// Engine-side hooks for the stand-in's own components (the game's scripts get messages instead).
 		internal virtual void EngineEnable() { }
@@ -50,12 +38,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool started;
 
-		public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
-		public bool IsInvoking() => EngineHost.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
-		public static void print(object message) => Debug.Log(message);
+		public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
 	}
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
 		internal static int loadedLevel;
 		internal static int? pendingLevel;
 
-		class InvokeEntry { public MonoBehaviour b; public string name; public double due; public float repeat; public long seq; }
+		class InvokeEntry { public MonoBehaviour b; public string name; public double due; public long seq; }
 
 		public static void RegisterScene(int index, Action build) => scenes[index] = build;
 
@@ -63,7 +63,7 @@ namespace UnityEngine
 			{
 				int level = pendingLevel.Value; pendingLevel = null;
 				foreach (var go in SceneObjects().ToArray())
-					if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
+					if (go.transform.parent == null) DestroyNow(go);
 				LoadScene(level);
 				FlushDestroys();
 			}
@@ -81,7 +81,6 @@ namespace UnityEngine
 		{
 			if (!scenes.TryGetValue(index, out var build)) { Debug.LogError($"Scene '{index}' couldn't be loaded because it has not been registered."); return; }
 			loadedLevel = index;
-			Time.levelLoadTime = Time.timeD;
 			Loading = true;
 			try { build(); } finally { Loading = false; }
 			foreach (var go in SceneObjects().ToArray())
@@ -149,8 +148,6 @@ namespace UnityEngine
 			return methods[(type, name)] = found;
 		}
 
-		internal static bool HasMessage(Component c, string name) => c is MonoBehaviour && Method(c.GetType(), name).m != null;
-
 		internal static void Send(Component c, string name, object arg = null)
 		{
 			var (m, args) = Method(c.GetType(), name);
@@ -171,13 +168,11 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour b, string name, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour b, string name, float delay)
 		{
 			if (Method(b.GetType(), name).m == null) { Debug.LogError($"Trying to Invoke method: {b.GetType().Name}.{name} couldn't be called."); return; }
-			invokes.Add(new InvokeEntry { b = b, name = name, due = Time.Now + Math.Max(0f, delay), repeat = repeat, seq = invokeSeq++ });
+			invokes.Add(new InvokeEntry { b = b, name = name, due = Time.Now + Math.Max(0f, delay), seq = invokeSeq++ });
 		}
-		internal static void CancelInvoke(MonoBehaviour b, string name) => invokes.RemoveAll(e => e.b == (object)b && (name == null || e.name == name));
-		internal static bool IsInvoking(MonoBehaviour b, string name) => invokes.Any(e => e.b == (object)b && (name == null || e.name == name));
 
 		static void RunInvokes()
 		{
@@ -187,7 +182,6 @@ namespace UnityEngine
 				if (e == null) return;
 				invokes.Remove(e);
 				if (!Object.Alive(e.b)) continue;
-				if (e.repeat > 0f) { e.due += e.repeat; e.seq = invokeSeq++; invokes.Add(e); }
 				Send(e.b, e.name);
 			}
 		}

@@ -6,15 +6,12 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	[Serializable]
 	public abstract class UnityEventBase
 	{
 		internal List<Delegate> calls = new List<Delegate>();
 
-		public void RemoveAllListeners() => calls.Clear();
-		public int GetPersistentEventCount() => 0;
 		protected void Add(Delegate d) { if (d != null) calls.Add(d); }
 		protected void Remove(Delegate d) => calls.RemoveAll(c => c.Equals(d));
 
@@ -32,7 +29,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke() { foreach (var d in calls.ToArray()) ((UnityAction)d)(); }
 	}
 
@@ -42,13 +38,5 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) => Add(call);
 		public void RemoveListener(UnityAction<T0> call) => Remove(call);
 		public void Invoke(T0 arg0) { foreach (var d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) => Add(call);
-		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-		public void Invoke(T0 arg0, T1 arg1) { foreach (var d in calls.ToArray()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool prefabRoot, dontDestroy;
+		internal bool prefabRoot;
 		internal bool isPrefab => prefabRoot || (transform.parent != null && transform.parent.gameObject.isPrefab);
 		bool active = true;
 		string objectTag = "Untagged";
@@ -16,9 +16,7 @@ namespace UnityEngine
 		public string tag { get => objectTag; set => objectTag = value ?? "Untagged"; }
 		public int layer;
 		public Transform transform { get; private set; }
-		public GameObject gameObject => this;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -30,7 +28,6 @@ namespace UnityEngine
 
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => objectTag == t;
 
 		public void SetActive(bool value)
 		{
@@ -55,8 +52,7 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return transform;
 			if (type == typeof(RectTransform)) { if (!(transform is RectTransform)) ReplaceTransform(new RectTransform()); return transform; }
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = AddComponentRaw(type);
 			EngineHost.RefreshComponent(c);
 			return c;
@@ -79,7 +75,6 @@ namespace UnityEngine
 			foreach (var c in components) if (type.IsInstanceOfType(c) && Alive(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) => components.FirstOrDefault(c => Alive(c) && c.GetType().Name == type);
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && Alive(c)).ToArray();
 
@@ -88,7 +83,6 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
 		IEnumerable<Component> InChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) yield break;
@@ -99,8 +93,6 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
-		public Component GetComponentInParent(Type type) => InParent(type, false).FirstOrDefault();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => InParent(typeof(T), includeInactive).Cast<T>().ToArray();
 		IEnumerable<Component> InParent(Type type, bool includeInactive)
 		{
 			for (var t = transform; t != null; t = t.parent)
@@ -124,7 +116,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.SceneObjects().Where(g => g.objectTag == tag && g.activeInHierarchy).ToArray();
 	}
 }

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: Input state set by the host, KeyCode and Cursor.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,13 +26,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool GetKey(string name) => GetKey(Key(name));
-		public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static bool anyKey => held.Count > 0;
 		public static bool anyKeyDown => down.Count > 0 || typed.Length > 0; // typed text comes from key presses
 		public static string inputString => typed;
 
@@ -48,33 +42,6 @@ namespace UnityEngine
 		public static float GetAxis(string axis) => GetAxisRaw(axis);
 		static float Dir(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1f : 0f;
 
-		static KeyCode Key(string name)
-		{
-			name = name.Trim().ToLowerInvariant();
-			switch (name)
-			{
-				case "space": return KeyCode.Space;
-				case "return": case "enter": return KeyCode.Return;
-				case "escape": return KeyCode.Escape;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				case "left shift": return KeyCode.LeftShift;
-				case "right shift": return KeyCode.RightShift;
-				case "left ctrl": return KeyCode.LeftControl;
-				case "right ctrl": return KeyCode.RightControl;
-				case "left alt": return KeyCode.LeftAlt;
-				case "right alt": return KeyCode.RightAlt;
-				case "tab": return KeyCode.Tab;
-				case "backspace": return KeyCode.Backspace;
-			}
-			if (name.Length == 1 && name[0] >= 'a' && name[0] <= 'z') return KeyCode.A + (name[0] - 'a');
-			if (name.Length == 1 && name[0] >= '0' && name[0] <= '9') return KeyCode.Alpha0 + (name[0] - '0');
-			if (name.StartsWith("mouse ") && int.TryParse(name.Substring(6), out int m)) return KeyCode.Mouse0 + m;
-			if (Enum.TryParse(name, true, out KeyCode k)) return k;
-			throw new ArgumentException($"Input Key named: {name} is unknown");
-		}
 	}
 
 	public enum KeyCode

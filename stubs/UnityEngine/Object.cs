@@ -14,7 +14,6 @@ namespace UnityEngine
 		static int lastId;
 
 		public virtual string name { get => objectName; set => objectName = value; }
-		public int GetInstanceID() => instanceId;
 
 		internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 		static bool Same(Object a, Object b)
@@ -34,23 +33,11 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) EngineHost.ScheduleDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (Alive(obj)) EngineHost.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go) go.transform.root.gameObject.dontDestroy = true;
-		}
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
+		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
@@ -75,7 +62,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, System.Reflection.FieldInfo[]> fieldCache = new Dictionary<Type, System.Reflection.FieldInfo[]>();
 		static readonly System.Reflection.BindingFlags All = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
 
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			var root = original as GameObject ?? (original as Component)?.gameObject;
@@ -97,8 +84,7 @@ namespace UnityEngine
 				clone.name = root.name + "(Clone)";
 				var t = clone.transform;
 				if (pos.HasValue) { t.localPosition = pos.Value; t.localRotation = rot.Value; }
-				else if (parent == null || worldStays) { t.localPosition = root.transform.position; t.localRotation = root.transform.rotation; }
-				if (parent != null) t.SetParent(parent, worldStays);
+				else { t.localPosition = root.transform.position; t.localRotation = root.transform.rotation; }
 			}
 			finally { EngineHost.cloning--; }
 			EngineHost.RefreshTree(clone);

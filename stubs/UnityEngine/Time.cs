@@ -3,33 +3,28 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static double timeD, fixedTimeD, unscaledD, levelLoadTime;
-		static float delta, unscaledDelta, scale = 1f;
+		internal static double timeD, fixedTimeD, unscaledD;
+		static float delta, scale = 1f;
 		static bool inFixed;
 		internal static double Now => inFixed ? fixedTimeD : timeD;
 
 		public static float time => (float)(inFixed ? fixedTimeD : timeD);
-		public static float fixedTime => (float)fixedTimeD;
 		public static float deltaTime => inFixed ? fixedDeltaTime : delta;
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get => scale; set => scale = value < 0f ? 0f : value; }
-		public static float unscaledTime => (float)unscaledD;
-		public static float unscaledDeltaTime => unscaledDelta;
 		public static float realtimeSinceStartup => (float)unscaledD;
-		public static float timeSinceLevelLoad => (float)(timeD - levelLoadTime);
 		public static int frameCount { get; private set; }
 
 		internal static void Reset()
 		{
-			timeD = fixedTimeD = unscaledD = levelLoadTime = 0; delta = unscaledDelta = 0f; scale = 1f; inFixed = false;
+			timeD = fixedTimeD = unscaledD = 0; delta = 0f; scale = 1f; inFixed = false;
 			fixedDeltaTime = 0.02f; frameCount = 0;
 		}
 
 		internal static void BeginFrame(float frameTime)
 		{
 			frameCount++;
-			unscaledDelta = frameTime; unscaledD += frameTime;
+			unscaledD += frameTime;
 			delta = frameTime * scale; timeD += (double)frameTime * scale;
 		}
 

@@ -1,52 +1,30 @@
 // Stands in for the Unity engine: UI components that hold what the scripts set (no layout, no drawing).
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
-
-namespace UnityEngine
-{
-	public class Font : Object { }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-}
 
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
-		public bool raycastTarget = true;
-		public RectTransform rectTransform => transform as RectTransform;
 	}
 
-	public abstract class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public Sprite sprite, overrideSprite;
-		public Type type;
-		public float fillAmount = 1f;
-		public bool preserveAspect, fillClockwise = true;
+		public Sprite sprite;
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		string m_Text = "";
 		public string text { get => m_Text; set => m_Text = value ?? ""; }
-		public int fontSize = 14;
-		public Font font;
-		public TextAnchor alignment;
-		public FontStyle fontStyle;
 	}
 
 	[RequireComponent(typeof(RectTransform))]
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
 		public bool IsInteractable() => interactable && isActiveAndEnabled;
 	}
 
@@ -68,7 +46,5 @@ namespace UnityEngine.UI
 			get => m_Value;
 			set { var v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); }
 		}
-		public void SetValueWithoutNotify(float v) { m_Value = Mathf.Clamp(v, minValue, maxValue); }
-		public float normalizedValue => Mathf.InverseLerp(minValue, maxValue, m_Value);
 	}
 }
