@@ -46,6 +46,8 @@ public static class Script
 		string cmd = space < 0 ? line : line.Substring(0, space);
 		string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
 		string[] a = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		// The engine runs pending Starts before the frame's UI events.
+		if (cmd == "click" || cmd == "slider" || cmd == "hover" || cmd == "unhover") EngineHost.StartPending();
 		switch (cmd)
 		{
 			case "frames":

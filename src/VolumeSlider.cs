@@ -6,6 +6,7 @@ public class VolumeSlider : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		source = GetComponent<AudioSource>();
+		GetComponent<UnityEngine.UI.Slider>().value = Singleton<GameConfig>.Instance.SFXVolume;
 	}
 
 	/// <summary>

@@ -36,7 +36,11 @@ namespace UnityEngine
 		// Loads at the end of the frame: the scene's objects are destroyed and the host's builder for the scene runs.
 		public static void LoadLevel(int index) => EngineHost.pendingLevel = index;
 		public static int loadedLevel => EngineHost.loadedLevel;
-		public static void Quit() => EngineHost.QuitRequested = true;
+		// Ends the loop on a player; the engine ignores Quit in its editor.
+		public static void Quit()
+		{
+			if (platform != RuntimePlatform.WindowsEditor && platform != RuntimePlatform.OSXEditor && platform != RuntimePlatform.LinuxEditor) EngineHost.QuitRequested = true;
+		}
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 	}
 

@@ -122,7 +122,8 @@ namespace UnityEngine
 
 		static bool Runs(MonoBehaviour b) => Object.Alive(b) && b.enabled && b.go.activeInHierarchy && !b.go.isPrefab;
 
-		static void StartPending()
+		// Start for each script due one. The engine runs them before a frame's UI events: the start calls this before delivering UI input.
+		public static void StartPending()
 		{
 			foreach (var b in behaviours.ToArray())
 				if (!b.started && b.awoken && Runs(b)) { b.started = true; Send(b, "Start"); }

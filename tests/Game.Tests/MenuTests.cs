@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -95,15 +96,39 @@ public class MenuTests
 		Restart();
 		Assert.Equal(0.4f, GameConfig.Instance.SFXVolume);
 		Assert.Equal(0.4f, GameController.Instance.GetComponent<AudioSource>().volume, 3);
+		Play.Input("click SettingsButton\nframes 1");
+		Assert.Equal(0.4f, GameObject.Find("SFXSlider").GetComponent<Slider>().value);
 	}
 
 	[Fact]
-	public void ExitShowsTheSplashAndQuits()
+	public void ExitQuitsOnAPlayerAndInTheEditorShowsTheSplashWithItsStoreButton()
 	{
 		Play.ToMenu();
 		Play.Input("click ExitButton\nframes 10");
 		Assert.True(EngineHost.QuitRequested);
+
+		Play.ToMenu(RuntimePlatform.WindowsEditor);
+		Play.Input("click ExitButton\nframes 60");
 		Assert.True(MainMenu.Instance.ExitSplashPanel.activeSelf);
+		Assert.False(MainMenu.Instance.StartMenuPanel.activeSelf);
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { Play.Input("click StoreButton\nframes 1"); }
+		finally { Console.SetOut(console); }
+		Assert.Contains("OpenURL: http://store.steampowered.com/app/375550", log.ToString());
+		Assert.False(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void AClickOneFrameAfterTheMenuIsLoadedAgainMeetsTheStartedMenu()
+	{
+		Play.ToMenu();
+		Play.StartRun();
+		Play.Input("tap Escape\nframes 2\nclick MainMenuButton\nframes 1\nclick StartGameButton\nframes 5");
+		Assert.True(MainMenu.Instance.StartMenuPanel.activeSelf);
+		Assert.False(MainMenu.Instance.TutorialPanel.activeSelf);
+		Assert.False(GameController.Instance.isGameLaunched);
 	}
 
 	[Fact]
