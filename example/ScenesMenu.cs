@@ -22,7 +22,7 @@ public static partial class Scenes
 		GameObject walls = LevelObject("Walls", objects, LevelObjectBehaviour.ObjectType.Walls, "walls_dungeon");
 		// The room's edge: solid boxes just outside its 19 x 19 tiles, which run from -9.5 to 9.5.
 		walls.layer = GamePrefabs.WallLayer;
-		foreach (Vector2 side in new[] { Vector2.up, Vector2.down, Vector2.left, Vector2.right })
+		foreach (Vector2 side in new[] { Vector2.up, -Vector2.up, Vector2.right, -Vector2.right })
 		{
 			BoxCollider2D edge = walls.AddComponent<BoxCollider2D>();
 			edge.offset = side * 10f;

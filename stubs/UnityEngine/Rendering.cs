@@ -124,5 +124,5 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
 	// GameController names this namespace in a using; nothing in it is called.
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { }
 }

@@ -198,8 +198,8 @@ public class FightTests
 		Fighter.KillAllBut();
 		Bounds[] solids = Play.Solids();
 		Vector3 pillar = UnityEngine.Object.FindObjectsOfType<LevelObjectBehaviour>().Where(o => o.type == LevelObjectBehaviour.ObjectType.SmallPillar)
-			.Select(o => o.transform.position).First(t => Play.Free(t + Vector3.left, solids));
-		Play.WalkTo(pillar + Vector3.left);
+			.Select(o => o.transform.position).First(t => Play.Free(t - Vector3.right, solids));
+		Play.WalkTo(pillar - Vector3.right);
 		Play.Input("axis Horizontal 1\nframes 50\naxis Horizontal 0\nframes 1");
 		Assert.Equal(pillar.x - 0.75f, p.transform.position.x, 0.01f); // the pillar's half tile and the player's radius
 
