@@ -79,8 +79,8 @@ public class BagBehaviour : MonoBehaviour {
 		isPickUpFood = false;
 		isUpgrade = false;
 		// Rolls again until a pick-up exists. The ammo slice gives nothing when the secondary
-		// weapon is missing, not rechargeable or at least 60% full, so with only ammo chance set
-		// this never ends.
+		// weapon is missing, not rechargeable or at least 60% full; with only ammo chance set the
+		// bag then stays empty.
 		while (!isPickUpHere) {
 			// The float range includes its upper bound; each chance is a slice of the summed
 			// total, e.g. 10,30 gives a potion for 0 to 10 and an apple above 10 up to 40.
@@ -99,6 +99,8 @@ public class BagBehaviour : MonoBehaviour {
 			} else if (player.secondaryWeaponController && player.secondaryWeaponController.isRechargable && player.secondaryWeaponController.currentAmmo < player.secondaryWeaponController.maxAmmo * 0.6f) {
 				CreatePickUp(ammo);
 				isUpgrade = true;
+			} else if (potionChance + appleChance + chickenChance + repairChance <= 0) {
+				break;
 			}
 		}
 		isOpened = true;

@@ -127,28 +127,32 @@ public class ChestBehaviour : MonoBehaviour {
 		}
 	}
 	void DropPickUp() {
-		// The int overload excludes the upper bound, and a roll equal to upgradeChance still
-		// counts as an upgrade.
-		int rand = Random.Range(0, upgradeChance + weaponChance + secondaryWeaponChance);
-		if (rand <= upgradeChance) {
+		// The int overload excludes the upper bound, so each chance is that many rolls. No
+		// secondary is rolled while none is unlocked; with nothing to roll the chest stays empty.
+		int secondaryChance = unlockedSecondary.Count > 0 ? secondaryWeaponChance : 0;
+		int rand = Random.Range(0, upgradeChance + weaponChance + secondaryChance);
+		if (rand < upgradeChance) {
 			if (InstantiateRandomUpgrade ()) {
 				isPickUpWeapon = false;
 				isPickUpSecondary = false;
 			} else {
-				// When every upgrade is maxed, it rolls again; with only upgrade chance set this
-				// recurses without end.
-				DropPickUp();
+				// When every upgrade is maxed, it rolls again for a weapon or a secondary; with
+				// neither, the chest stays empty.
+				if (weaponChance + secondaryChance > 0) {
+					DropPickUp();
+				}
 				return;
 			}
-		} else if (rand <= upgradeChance + weaponChance) {
+		} else if (rand < upgradeChance + weaponChance) {
 			InstantiateRandomWeapon ();
 			isPickUpWeapon = true;
 			isPickUpSecondary = false;
-		} else {
-			// Throws if no secondary is unlocked.
+		} else if (secondaryChance > 0) {
 			InstantiateRandomFrom (unlockedSecondary.ToArray());
 			isPickUpWeapon = false;
 			isPickUpSecondary = true;
+		} else {
+			return;
 		}
 		isPickUpHere = true;
 	}
@@ -333,6 +337,7 @@ public class ChestBehaviour : MonoBehaviour {
 	public void Reset(){
 		resetting = true;
 		Destroy(pickUp);
+		isPickUpHere = false;
 		UpdateContent();
 	}
 }

@@ -22,10 +22,10 @@ public class CollectibleHelper : Singleton<CollectibleHelper>
 				lockedCollectibles.Add(collectible);
 		}
 		
-		// When everything is unlocked the list is empty and the indexing below throws.
+		// When everything is unlocked there is no collectible to give.
 		if(lockedCollectibles.Count>0)
 			return lockedCollectibles[Random.Range(0, lockedCollectibles.Count)];
-		return lockedCollectibles[0];
+		return null;
 	}
 
 	public void Unlock(Collectible collectible){

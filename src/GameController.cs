@@ -180,10 +180,11 @@ public class GameController : Singleton<GameController>
                             int bExceptLastIndex = Random.Range(0, enemies.Count);
                             enemies[bExceptLastIndex].GetComponent<EnemyBehaviour>().CarryBag();
                             // The first bag carrier is removed from the list, so the second bag
-                            // always goes to a different enemy. With only one enemy, the second
-                            // Random.Range(0, 0) still returns 0 and indexes into an empty list.
+                            // always goes to a different enemy. With only one enemy there is no
+                            // second bag.
                             enemies.RemoveAt(bExceptLastIndex);
-                            enemies[Random.Range(0, enemies.Count)].GetComponent<EnemyBehaviour>().CarryBag();
+                            if (enemies.Count > 0)
+                                enemies[Random.Range(0, enemies.Count)].GetComponent<EnemyBehaviour>().CarryBag();
                         }
                     }
                 }
@@ -238,6 +239,7 @@ public class GameController : Singleton<GameController>
         expForThisRun = 0;
         givedExp = 0;
         lastStageID = 0;
+        nextCollectibleLevel = 0;
         enemyCount = 0;
         CrownHelper.Instance.Restart();
         foreach (GameObject crown in GameObject.FindGameObjectsWithTag("FallenCrown"))

@@ -110,6 +110,35 @@ public class LootTests
 		Assert.Equal(11, Content(chest).GetComponent<PickUpSecondaryWeaponBehaviour>().savedAmmo);
 	}
 
+	static void Reopen(ChestBehaviour chest)
+	{
+		chest.Reset();
+		Play.Input("frames 14\ntap E\nframes 14");
+	}
+
+	[Fact]
+	public void EachChanceIsExactNoLockedSecondaryIsRolledAndAChestWithNothingLeftToGiveStaysEmpty()
+	{
+		PlayerController player = AtTheChest(3, out ChestBehaviour chest);
+		chest.upgradeChance = chest.secondaryWeaponChance = 0;
+		chest.weaponChance = 1;
+		Reopen(chest);
+		Assert.Equal("SwordPickUp(Clone)", Content(chest).name);
+
+		chest.secondaryWeapon = chest.secondaryWeapon.Where(s => s.GetComponent<PickUpSecondaryWeaponBehaviour>().unlock != "").ToArray();
+		chest.secondaryWeaponChance = 100;
+		Reopen(chest);
+		Assert.Equal("SwordPickUp(Clone)", Content(chest).name);
+
+		player.healthUpgradesDropped = 10;
+		player.speedUpgradesDropped = player.agilityUpgradesDropped = player.potionsUpgradesDropped = 4;
+		chest.upgradeChance = 1;
+		chest.weaponChance = 0;
+		Reopen(chest);
+		Play.Input("tap E\nframes 14");
+		Assert.Equal((true, null), (chest.transform.FindChild("Chest_Opened").gameObject.activeSelf, Content(chest)));
+	}
+
 	/// <summary>Moves the enemy beside the player and kills it there.</summary>
 	static void KillBeside(EnemyBehaviour enemy, float x)
 	{
@@ -158,6 +187,31 @@ public class LootTests
 		GameObject bolt = Spot(GamePrefabs.Crossbow), arrow = Spot(GamePrefabs.Bow);
 		Play.Input("frames 60");
 		Assert.Equal((7, false, true), (player.secondaryWeaponController.currentAmmo, (bool)bolt, (bool)arrow));
+	}
+
+	[Fact]
+	public void TheOnlyEnemyTakesADoubleBagRollAndItsBagWithOnlyAmmoForAPlayerWithoutASecondaryOpensEmpty()
+	{
+		Play.ToMenu();
+		LevelGenerator.Instance.enemies = LevelGenerator.Instance.enemies.Where(e => e.GetComponent<EnemyBehaviour>().unlock == "").Take(1).ToArray();
+		foreach (MonsterInfoBehaviour info in MainMenu.Instance.HUD.gameObject.GetComponentsInChildren<MonsterInfoBehaviour>(true).Skip(1))
+			Object.Destroy(info.gameObject); // a billboard for one enemy
+		StageHelper.Instance.stages[0].bagChance = StageHelper.Instance.stages[0].doubleBagChance = 100;
+		Play.StartRun();
+		Play.Player.godMode = true;
+		GameController.Instance.levelsCompleted = 1;
+		GameController.Instance.NextLevel();
+		Play.Input("frames 110");
+		EnemyBehaviour enemy = Object.FindObjectOfType<EnemyBehaviour>();
+		Assert.True(enemy.transform.FindChild("EnemyHead/BagPivot").gameObject.activeSelf);
+
+		KillBeside(enemy, 0.6f);
+		BagBehaviour bag = Object.FindObjectOfType<BagBehaviour>();
+		bag.potionChance = bag.appleChance = bag.chickenChance = bag.repairChance = 0;
+		bag.ammoChance = 1;
+		Play.WalkTo(bag.transform.position);
+		Assert.True(System.Threading.Tasks.Task.Run(() => Play.Input("tap E\nframes 10\ntap E\nframes 5")).Wait(20000), "the bag keeps rolling");
+		Assert.Null(Content(bag));
 	}
 
 	[Fact]

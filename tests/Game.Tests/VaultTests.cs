@@ -71,5 +71,23 @@ public class VaultTests
 			CollectibleHelper.Instance.Load();
 			Assert.Equal(Enumerable.Range(0, Collectibles.Length).Select(i => i % 2 == 0), Collectibles.Select(c => c.isUnlocked));
 		}
+		foreach (Collectible c in Collectibles) CollectibleHelper.Instance.Unlock(c);
+		Assert.Null(CollectibleHelper.Instance.GetLockedCollectible());
+	}
+
+	[Fact]
+	public void ARestartedRunMeetsItsFirstCollectibleOnItsOwnFifthLevel()
+	{
+		Play.ToMenu();
+		Play.StartRun();
+		GameController game = GameController.Instance;
+		foreach (int run in new[] { 1, 2 })
+		{
+			game.levelsCompleted = 4;
+			game.NextLevel();
+			Play.Input("frames 110");
+			Assert.Single(Placed());
+			Play.Input("tap Escape\nframes 2\nclick PauseRestartButton\nframes 200");
+		}
 	}
 }
