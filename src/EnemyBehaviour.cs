@@ -514,14 +514,14 @@ public class EnemyBehaviour : MonoBehaviour {
 	protected virtual void LookForPlayer() {
 		toTarget = player.transform.position - transform.position;
 
-		// Perk 10 lets the monster spot the player from any distance, but the ray is still cut at
-		// viewDistance. The mask covers layers 12 and 13, so only those layers can block or be
-		// seen.
+		// Perk 10 lets the monster spot the player from any distance, so its ray runs as far as the
+		// player instead of stopping at viewDistance. The mask covers layers 12 and 13, so only
+		// those layers can block or be seen.
 		if (HasPerk (10) || toTarget.magnitude <= viewDistance) {
 			 if (!playerController.isDead) {
 				int raycastMask = (1 << 12) | (1 << 13);
 				RaycastHit2D hit2D = Physics2D.Raycast((Vector2)transform.position, (Vector2)toTarget, 
-					viewDistance, raycastMask);
+					(HasPerk (10))? toTarget.magnitude : viewDistance, raycastMask);
 				if (hit2D && hit2D.collider.gameObject.tag == "Player") {
 					lastSeenPlayerPosition = player.transform.position;
 					isLooking = false;
@@ -1207,11 +1207,9 @@ public class EnemyBehaviour : MonoBehaviour {
 			return;
 		}
 
-		// Loops while exp strictly exceeds the threshold, so exp exactly equal to expForLevel
-		// passes the check above but levels nothing. Each level costs 10% more, e.g. 100, then
-		// 110, then 121. The loop does not stop at level 20, so enough exp can push level past it
-		// and lt past 1.
-		while (exp > expForLevel) {
+		// Loops while exp reaches the threshold, up to level 20. Each level costs 10% more, e.g.
+		// 100, then 110, then 121.
+		while (exp >= expForLevel && level < 20) {
 			level++;
 			exp -= expForLevel;
 			expForLevel *= 1.1f;

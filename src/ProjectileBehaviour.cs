@@ -79,7 +79,7 @@ public class ProjectileBehaviour : MonoBehaviour {
 			{
 				float stunTime = 0.0f;
 				// stunChance is a percentage; Random.Range with int arguments gives 0 to 99.
-				if (stunChance > 0 && UnityEngine.Random.Range(0, 100) <= stunChance)
+				if (stunChance > 0 && UnityEngine.Random.Range(0, 100) < stunChance)
 					stunTime = stunDuration;
                 coll.gameObject.GetComponent<EnemyBehaviour>().ForceAggro(startingPosition);
                 Vector3 throwDirection = (coll.gameObject.transform.position - transform.position).normalized * throwBack;

@@ -319,4 +319,20 @@ public class FightTests
 		Assert.Equal("Killed by\nSpikes Trap.", info.FindChild("GameOver/KillerText").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Same(p.deathBySpikes, info.FindChild("GameOver/KillerPortrait").GetComponent<UnityEngine.UI.Image>().sprite);
 	}
+
+	[Fact]
+	public void ASharpEyedEnemySpotsThePlayerBeyondItsViewDistance()
+	{
+		UnityEngine.Random.InitState(1);
+		Play.ToMenu();
+		Play.StartRun();
+		PlayerController p = Play.Player;
+		EnemyBehaviour e = GameObject.FindGameObjectsWithTag("Enemy").Select(g => g.GetComponent<EnemyBehaviour>())
+			.OrderBy(x => Vector2.Distance(x.transform.position, p.transform.position)).Last();
+		Fighter.KillAllBut(e);
+		e.activePerks.Add(PerkHelper.SHARP_EYED);
+		Play.Input("frames 2");
+		Assert.True(Vector2.Distance(e.transform.position, p.transform.position) > e.viewDistance);
+		Assert.True(e.isPlayerSeen);
+	}
 }
