@@ -25,7 +25,7 @@ public class ControllableCameraBehaviour : MonoBehaviour {
 
 		if (Input.GetAxis("MouseWheel") < 0) {
 			GetComponent<Camera>().orthographicSize += 1.0f;
-		} else if (Input.GetAxis("MouseWheel") > 0) {
+		} else if (Input.GetAxis("MouseWheel") > 0 && GetComponent<Camera>().orthographicSize > 1.0f) {
 			GetComponent<Camera>().orthographicSize -= 1.0f;
 		}
 	}

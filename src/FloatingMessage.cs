@@ -17,7 +17,7 @@ public class FloatingMessage : Singleton<FloatingMessage> {
 				GetComponent<Text>().color.r,
 				GetComponent<Text>().color.g,
 				GetComponent<Text>().color.b,
-				Mathf.Lerp(GetComponent<Text>().color.a, 1, Time.fixedDeltaTime * 20)
+				Mathf.Lerp(GetComponent<Text>().color.a, 1, Time.deltaTime * 20)
 			);
 		}
 
@@ -26,7 +26,7 @@ public class FloatingMessage : Singleton<FloatingMessage> {
 				GetComponent<Text>().color.r,
 				GetComponent<Text>().color.g,
 				GetComponent<Text>().color.b,
-				Mathf.Lerp(GetComponent<Text>().color.a, 0, Time.fixedDeltaTime * 9)
+				Mathf.Lerp(GetComponent<Text>().color.a, 0, Time.deltaTime * 9)
 			);
 			launched = false;
 		}

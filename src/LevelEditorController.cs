@@ -183,9 +183,14 @@ public class LevelEditorController : MonoBehaviour {
 		}
 		//If we press "X" save the level with new ID 
 		if (Input.GetKeyDown(KeyCode.X)) {
-			// Clearing the ID makes SaveLevel pick max+1, which saves a copy under a new number.
+			// Clearing the ID makes SaveLevel pick max+1, which saves a copy under a new number; a
+			// level that fails the check is not saved and gets its own ID back.
+			int originalLevelID = selectedLevelID;
 			selectedLevelID = 0;
 			SaveLevel();
+			if (selectedLevelID == 0) {
+				selectedLevelID = originalLevelID;
+			}
 			return;
 		}
 
@@ -367,8 +372,11 @@ public class LevelEditorController : MonoBehaviour {
 		formatter.Binder = new LevelMapBinder();
 		String filePath = GetSavePath() + selectedLevelID + ".drl";
 		FileStream levelFile = File.Open(filePath,FileMode.Open);
-		levelMap = formatter.Deserialize(levelFile) as int[,];
-		levelFile.Close();
+		try {
+			levelMap = formatter.Deserialize(levelFile) as int[,];
+		} finally {
+			levelFile.Close();
+		}
 		CreateObjectsFromMap();
 	}
 	//Cleans editor for a new level creation

@@ -252,12 +252,12 @@ public class MainMenu : Singleton<MainMenu> {
 	}
 
 	public void ShowExitSplash() {
-		// The application is asked to quit before the splash is set up, so the splash only shows
-		// where quitting does not end the process at once, such as the editor.
-		QuitGame();
 		if (Time.time - loadedTS < 0.1f) {
 			return;
 		}
+		// The application is asked to quit before the splash is set up, so the splash only shows
+		// where quitting does not end the process at once, such as the editor.
+		QuitGame();
 		ExitSplashPanel.SetActive(true);
 		ExitSplashPanel.GetComponent<ExitSplashBehaviour>().Launch();
 		Time.timeScale = 1f;

@@ -31,9 +31,8 @@ public class MetricsHelper : Singleton<MetricsHelper>
 	
 	public int GetPriority(string name)
 	{
-		// Initialises lazily if called before Start, but this assumes priority is already
-		// non-null.
-		if (priority.Count == 0)
+		// Initialises lazily if called before Start.
+		if (priority == null)
 			Start ();
 		// Names with a suffix after ":" such as "Killed by :X" collapse to the "Killed by :" key.
 		if (name.Contains (":")) {

@@ -110,8 +110,13 @@ public class ProgressionHelper : Singleton<ProgressionHelper> {
 		if (File.Exists(saveFile)) {
 			var formatter = new BinaryFormatter();
 			var fileStream = File.Open(saveFile, FileMode.Open);
-			save = formatter.Deserialize(fileStream) as ProgressionSave;
-			fileStream.Close();
+			// A corrupt file keeps the default save.
+			try {
+				save = formatter.Deserialize(fileStream) as ProgressionSave;
+			} catch (System.Exception) {
+			} finally {
+				fileStream.Close();
+			}
 		}
 	}
 }

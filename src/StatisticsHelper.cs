@@ -32,7 +32,8 @@ public class Metric : IComparable<Metric> {
 	}
 
 	public float GetAverage() {
-		return summary / timesRecorded;
+		// A metric never summarized has no average yet.
+		return timesRecorded == 0 ? 0 : summary / timesRecorded;
 	}
 
 	public int CompareTo(Metric compareMetric) {
@@ -123,8 +124,13 @@ public class StatisticsHelper : Singleton<StatisticsHelper> {
 		if (File.Exists(saveFile)) {
 			var formatter = new BinaryFormatter();
 			var fileStream = File.Open(saveFile, FileMode.Open);
-			metrics = formatter.Deserialize(fileStream) as List<Metric>;
-			fileStream.Close();
+			// A corrupt file keeps the empty list.
+			try {
+				metrics = formatter.Deserialize(fileStream) as List<Metric>;
+			} catch (Exception) {
+			} finally {
+				fileStream.Close();
+			}
 		}
 	}
 }

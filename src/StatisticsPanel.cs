@@ -51,7 +51,7 @@ public class StatisticsPanel : MonoBehaviour {
         }
     }
     
-    void FixedUpdate() {
+    void Update() {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             Back();
         }
@@ -132,6 +132,10 @@ public class StatisticsPanel : MonoBehaviour {
         
         var line = 0;
         foreach (Metric metric in metrics) {
+            // Hidden metrics get no row.
+            if (metric.type == Metric.TYPE_HIDDEN) {
+                continue;
+            }
             var instance = Instantiate(metricLine, metricLine.transform.position, metricLine.transform.rotation) as GameObject;
             instance.SetActive(true);
             var instanceRT = instance.GetComponent<RectTransform>();
@@ -146,8 +150,7 @@ public class StatisticsPanel : MonoBehaviour {
             
             line++;
             
-            // Type 1 shows only its summary. Type 2 still takes a row but keeps the prototype's
-            // text. Every other type shows current, average and max.
+            // Type 1 shows only its summary. Every other type shows current, average and max.
             switch (metric.type) {
                 case 1:
                     instance.transform.FindChild("Name").gameObject.GetComponent<Text>().text =

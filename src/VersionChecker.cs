@@ -40,9 +40,14 @@ public class VersionChecker : MonoBehaviour {
 			// The version file only ever holds a string; refuse any other type
 			bf.Binder = new StringOnlyBinder();
 			FileStream file = File.Open(saveFile, FileMode.Open);
-			// A result that is not a string becomes null, which does not match currentVersion.
-			saveVersion = bf.Deserialize(file) as string;
-			file.Close();
+			// A result that is not a string becomes null, and a corrupt file or another type leaves
+			// saveVersion empty; neither matches currentVersion.
+			try {
+				saveVersion = bf.Deserialize(file) as string;
+			} catch (System.Exception) {
+			} finally {
+				file.Close();
+			}
 		}
 		
 		// A missing file leaves saveVersion empty before the comparison.

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -21,5 +22,14 @@ public class StartTests
 		Assert.Same(Play.Find<MainMenu>().music, music.clip);
 		Assert.True(music.isPlaying);
 		Assert.True(GameObject.Find("StartGameButton"));
+
+		// A corrupt version file counts as outdated too.
+		File.WriteAllText(Path.Combine(Play.Saves, "version.drs"), "not a version");
+		File.WriteAllText(Path.Combine(Play.Saves, "progression.drs"), "from an older version");
+		Play.Start();
+		Play.Input("frames 1");
+		Assert.False(File.Exists(Path.Combine(Play.Saves, "progression.drs")));
+		using (var version = File.OpenRead(Path.Combine(Play.Saves, "version.drs")))
+			Assert.Equal("1.0", new BinaryFormatter().Deserialize(version));
 	}
 }
