@@ -17,7 +17,7 @@ public class VaultPanelBehaviour : MonoBehaviour {
     /// charge input, or any player movement, hides the panel. positionRecorded is cleared so the
     /// next Launch records a fresh position.
     /// </summary>
-    public void Update() {
+    public void FixedUpdate() {
         if (!isShown || 
             Time.time < launchedTS + minimalDuration ||
             !GameObject.FindWithTag("Player")) {
