@@ -116,12 +116,13 @@ public class PlayerController : MonoBehaviour {
 		weaponPivot = head.transform.FindChild("PlayerWeaponPivot").gameObject;
 
 		SetWeapon(startWeapon, startWeaponGrade, -1);
+		// The backup secondary is always created, even without a start secondary, and before it,
+		// since SetSecondary hides it; Update, DrawSecondary and HideSecondary use it without a
+		// null check.
+		SetSecondary(secondaryBackUp, -1, true);
 		if (startSecondary) {
 			SetSecondary(startSecondary);
 		}
-		// The backup secondary is always created, even without a start secondary; Update,
-		// DrawSecondary and HideSecondary use it without a null check.
-		SetSecondary(secondaryBackUp, -1, true);
 		weaponAim = weaponPivot.GetComponent<WeaponAim>();
 
 		// Random.Range(0, 100) returns 0..99, so values 0..50 (51 of 100) pick 270 and the rest
@@ -328,9 +329,9 @@ public class PlayerController : MonoBehaviour {
 				}
 			}
 		} else {
-			if (IsSecondaryAvailable() && secondaryWeaponController.chargeState > 0) {
+			if (IsSecondaryAvailable() && secondaryWeaponController.IsActive()) {
 				secondaryWeaponController.Attack();
-			} else if (secondaryBackUpWeaponController.chargeState > 0) {
+			} else if (secondaryBackUpWeaponController.IsActive()) {
 				secondaryBackUpWeaponController.Attack();
 			}
 		}

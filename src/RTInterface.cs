@@ -359,7 +359,7 @@ public class RTInterface : Singleton<RTInterface>  {
 					imageRef.sprite = heartSprites[4]; 
 				} else {
 					imageRef.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-					return;
+					continue;
 				}
 				
 				// After the partial heart, every later heart falls into the empty or hidden

@@ -56,7 +56,11 @@ public abstract class SecondaryWeaponController : MonoBehaviour
 
     public virtual void Attack()
     {
-        isAttackAllowed = true;
+        // A release before minChargeDuration has passed cancels the charge instead of firing.
+        if (chargeState == 0)
+            isCharging = false;
+        else
+            isAttackAllowed = true;
     }
 
     public bool IsActive()
@@ -91,7 +95,7 @@ public abstract class SecondaryWeaponController : MonoBehaviour
         {
             ChargeAction();
 
-            // Shorter holds keep chargeState at 0, so releasing early does not fire; e.g. 0.5 s
+            // Shorter holds keep chargeState at 0, so releasing early cancels in Attack; e.g. 0.5 s
             // held with chargeDuration 2 gives 0.25.
             if (Time.time - chargeStartedTS >= minChargeDuration)
             {

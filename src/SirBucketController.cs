@@ -42,11 +42,11 @@ public class SirBucketController : PlayerController {
 				rollDirection = movementControl;
 				GetComponent<AudioSource>().PlayOneShot(rollSound);
 				isAbilityUsed = true;
+				dustSpawner.maxSize = 1.5f;
 			} else {
 				// With no direction there is nothing to roll along, so the request is dropped
 				// without using the ability.
 				isRolling = false;
-				dustSpawner.maxSize = 1.5f;
 			}
 		}
 	}

@@ -95,19 +95,23 @@ public abstract class WeaponController : MonoBehaviour {
 		player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 		
 		// A non-zero currentResource set in the inspector is kept; zero means start full.
-		if (currentResource == 0)
-			currentResource = resource;
+		float startResource = currentResource;
 				
 		foreach (WeaponGradeInfo grade in grades)
 		{
 			Transform trans = weapon.transform.FindChild("sprite:" + grade.name);
 			if (!trans)
+			{
 				Debug.Log(name + " cannot find grade " + grade.name);
+				continue;
+			}
 			grade.gradeObject = trans.gameObject;
 			grade.gradeObject.SetActive(false);
 		}
 		
 		ChangeToGrade(currentGradeId);
+		if (startResource != 0)
+			currentResource = startResource;
 
 	}
 	
@@ -265,6 +269,8 @@ public abstract class WeaponController : MonoBehaviour {
 	{
 		foreach (WeaponGradeInfo grade in grades)
 		{
+			if (!grade.gradeObject)
+				continue;
 			if (grade.name == name)
 				grade.gradeObject.SetActive(true);
 			else

@@ -319,4 +319,26 @@ public class FightTests
 		Assert.Equal("Killed by\nSpikes Trap.", info.FindChild("GameOver/KillerText").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Same(p.deathBySpikes, info.FindChild("GameOver/KillerPortrait").GetComponent<UnityEngine.UI.Image>().sprite);
 	}
+
+	[Fact]
+	public void AStartBowAndAnInspectorDurabilityAreKeptAndAnEarlyReleaseCancelsTheThrow()
+	{
+		UnityEngine.Random.InitState(7);
+		Play.ToMenu();
+		GamePrefabs.SirBucket.GetComponent<PlayerController>().startSecondary = GamePrefabs.Bow;
+		GamePrefabs.Sword.GetComponent<WeaponController>().currentResource = 12;
+		Play.StartRun();
+		PlayerController p = Play.Player;
+		Fighter.KillAllBut();
+		Assert.Equal(("Bow", 12f), (p.secondaryWeaponController.displayName, p.weaponController.currentResource));
+
+		// Let go before the bow's 0.15 s, then before the backup stone's 0.1 s: nothing flies.
+		SecondaryWeaponController bow = p.secondaryWeaponController;
+		Play.Input("press Mouse1\nframes 3\nrelease Mouse1\nframes 30");
+		Assert.Equal((12, false), (bow.currentAmmo, bow.IsActive()));
+		p.DropSecondary();
+		Play.Input("press Mouse1\nframes 2\nrelease Mouse1\nframes 30");
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ProjectileBehaviour>());
+		Assert.False(p.GetComponentsInChildren<SecondaryWeaponController>().Single().IsActive());
+	}
 }

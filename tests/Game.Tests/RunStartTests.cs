@@ -102,4 +102,20 @@ public class RunStartTests
 		On(enemies, level[3]);
 		On(new[] { All<ChestBehaviour>().Single() }, level[6]);
 	}
+
+	[Fact]
+	public void WithAHeartMoreTheBigRowHidesItsSpareHeartsAndAHitThatKeepsTheSpriteBouncesTheLastHeart()
+	{
+		Play.ToMenu();
+		Play.StartRun();
+		PlayerController player = Play.Player;
+		player.Upgrade(1, 0, 0, 0, 0, 0, 0);
+		Image[] hearts = Enumerable.Range(1, 15).Select(i => GameObject.Find("Heart" + i.ToString("00")).GetComponent<Image>()).ToArray();
+		Assert.Equal(6, hearts.Count(h => h.color.Equals(Color.white)));
+		Animator sixth = hearts[5].GetComponent<Animator>();
+		player.Damage(5);
+		Assert.Equal("HeartsChange", sixth.lastTrigger);
+		player.Damage(1);
+		Assert.Equal("HeartsBounce", sixth.lastTrigger);
+	}
 }
