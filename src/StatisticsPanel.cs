@@ -162,8 +162,6 @@ public class StatisticsPanel : MonoBehaviour {
                     instance.transform.FindChild("Max").gameObject.GetComponent<Text>().text =
                         string.Empty;
                     break;
-                case 2:
-                    break;
                 default:
                     instance.transform.FindChild("Name").gameObject.GetComponent<Text>().text =
                         metric.name.Replace(":", string.Empty);

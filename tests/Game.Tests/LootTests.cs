@@ -28,10 +28,14 @@ public class LootTests
 	static void OpenUntil(ChestBehaviour chest, string pickUp)
 	{
 		for (int i = 0; i < 50 && (i == 0 || Content(chest).name != pickUp + "(Clone)"); i++)
-		{
-			chest.Reset();
-			Play.Input("frames 14\ntap E\nframes 14");
-		}
+			Reopen(chest);
+	}
+
+	/// <summary>Closes the chest and opens it again, rolling its pick-up anew.</summary>
+	static void Reopen(ChestBehaviour chest)
+	{
+		chest.Reset();
+		Play.Input("frames 14\ntap E\nframes 14");
 	}
 
 	[Fact]
@@ -108,12 +112,6 @@ public class LootTests
 		Play.Input("tap E\nframes 15");
 		Assert.Equal(("Bow", 12), (player.secondaryWeaponController.displayName, player.secondaryWeaponController.currentAmmo));
 		Assert.Equal(11, Content(chest).GetComponent<PickUpSecondaryWeaponBehaviour>().savedAmmo);
-	}
-
-	static void Reopen(ChestBehaviour chest)
-	{
-		chest.Reset();
-		Play.Input("frames 14\ntap E\nframes 14");
 	}
 
 	[Fact]
