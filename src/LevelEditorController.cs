@@ -252,21 +252,21 @@ public class LevelEditorController : MonoBehaviour {
 	//Get a prefab object according to given ID
 	private GameObject GetPrefabByTileID(int id) {
 		switch (id) {
-			case 1:
+			case TILE_SMALLPILLAR:
 				return smallPillarSlotObject;
-			case 2:
+			case TILE_BIGPILLAR_ORIGIN:
 				return bigPillarSlotObject;
-			case 6:
+			case TILE_CHEST:
 				return chestSlotObject;
-			case 3:
+			case TILE_MONSTERSPAWN:
 				return monsterSpawnObject;
-			case 5:
+			case TILE_PLAYERSPAWN:
 				return playerSpawnObject;
-			case 7:
+			case TILE_PORTAL:
 				return portalSlotObject;
-			case 4:
+			case TILE_WAYPOINT:
 				return wayPointObject;
-			case 9:
+			case TILE_COLLECTIBLE:
 				// Collectibles can only be placed when running inside the Unity editor.
 				if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor) {
 					return collectibleSlotObject;
