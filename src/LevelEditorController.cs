@@ -441,7 +441,7 @@ public class LevelEditorController : MonoBehaviour {
 		//Variables for number of cuurent dots on map
 		int playerSpawns = 0;
 		//Monster spawn count
-		int monterSpawns = 0;
+		int monsterSpawns = 0;
 		int portalCount = 0;
 		int chestCount = 0;
 		//Check the map
@@ -451,7 +451,7 @@ public class LevelEditorController : MonoBehaviour {
 				playerSpawns++;
 				break;
 			case TILE_MONSTERSPAWN:
-				monterSpawns++;
+				monsterSpawns++;
 				break;
 			case TILE_PORTAL:
 				portalCount++;
@@ -478,7 +478,7 @@ public class LevelEditorController : MonoBehaviour {
 			return false;
 		}
 		//If we don't have at least 6 monsters spawn points throw an error
-		if (monterSpawns < 6) {
+		if (monsterSpawns < 6) {
 			Singleton<FloatingMessage>.Instance.Launch("There must be at least six MonsterSpawns!", true);
 			return false;
 		}
