@@ -52,7 +52,7 @@ public class GameController : Singleton<GameController>
     public AudioClip gameFinishMusic;
 
     private GameObject sunlight;
-    private float lefelFinishHeal = 0;
+    private float levelFinishHeal = 0;
     private bool gameFinished = false;
 
 	void Start()
@@ -271,7 +271,7 @@ public class GameController : Singleton<GameController>
         }
         else
         {
-            lefelFinishHeal = 0;
+            levelFinishHeal = 0;
 
             StatisticsHelper.Instance.UpdateMetric("Levels completed");
 
@@ -286,7 +286,7 @@ public class GameController : Singleton<GameController>
                 expForLastLevel = Mathf.FloorToInt(expForLastLevel * ProgressionHelper.Instance.expBonusForParTime);
                 Debug.Log("Par time!");
                 billboard.parTimeThisLevel = true;
-                lefelFinishHeal += 10;
+                levelFinishHeal += 10;
             }
 
             PlayerController player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
@@ -294,9 +294,9 @@ public class GameController : Singleton<GameController>
             {
                 billboard.crownBonusThisLevel = true;
                 expForLastLevel = Mathf.FloorToInt(expForLastLevel * CrownHelper.Instance.crownExpBonus);
-                lefelFinishHeal += CrownHelper.Instance.crownHeal;
+                levelFinishHeal += CrownHelper.Instance.crownHeal;
             }
-            if (lefelFinishHeal != 0)
+            if (levelFinishHeal != 0)
                 Invoke("LevelFinishHeal", billboard.launchDelay + billboard.updateDelay);
 
             Debug.Log("Exp for this level: " + expForLastLevel);
@@ -364,7 +364,7 @@ public class GameController : Singleton<GameController>
 
     public void LevelFinishHeal()
     {
-        GameObject.FindWithTag("Player").GetComponent<PlayerController>().HealPercent(lefelFinishHeal);
+        GameObject.FindWithTag("Player").GetComponent<PlayerController>().HealPercent(levelFinishHeal);
     }
 
     public void NextLevel()
