@@ -177,12 +177,12 @@ public class GameController : Singleton<GameController>
                             enemies[Random.Range(0, enemies.Count)].GetComponent<EnemyBehaviour>().CarryBag();
                         else
                         {
-                            int bExceptLastIndex = Random.Range(0, enemies.Count);
-                            enemies[bExceptLastIndex].GetComponent<EnemyBehaviour>().CarryBag();
+                            int firstCarrierIndex = Random.Range(0, enemies.Count);
+                            enemies[firstCarrierIndex].GetComponent<EnemyBehaviour>().CarryBag();
                             // The first bag carrier is removed from the list, so the second bag
                             // always goes to a different enemy. With only one enemy there is no
                             // second bag.
-                            enemies.RemoveAt(bExceptLastIndex);
+                            enemies.RemoveAt(firstCarrierIndex);
                             if (enemies.Count > 0)
                                 enemies[Random.Range(0, enemies.Count)].GetComponent<EnemyBehaviour>().CarryBag();
                         }
