@@ -710,9 +710,9 @@ public class PlayerController : MonoBehaviour {
 	public void HealPercent(float percent) {
 		if (percent <= 0) return;
 		// percent is a share of maxHealth, rounded: 25% of 90 gives 22.5, rounded to 22.
-		float dmg = Mathf.Round(maxHealth * (percent / 100));
+		float healAmount = Mathf.Round(maxHealth * (percent / 100));
 		float prewHealth = health;
-		health += dmg;
+		health += healAmount;
 		if (health > maxHealth) {
 			health = maxHealth;
 			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup", "fully healed");
