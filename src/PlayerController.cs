@@ -459,8 +459,8 @@ public class PlayerController : MonoBehaviour {
 
 		float normalized = aimDirection.x / aimDirection.magnitude;
 		// The crown tilts up to 15 degrees toward the horizontal aim side.
-		float multi = (15 * normalized);
-		crown.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, multi));
+		float crownAngle = (15 * normalized);
+		crown.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, crownAngle));
 	}
 
 	protected void HeadLean(Vector3 movement){
