@@ -168,8 +168,8 @@ public class PlayerController : MonoBehaviour {
 			Vector3 flippedHead = head.transform.rotation.eulerAngles;
 			// The lerp factor is seconds since death, so the head reaches deathAngle one second
 			// after dying and then stays there.
-			float value = Mathf.Lerp(flippedHead.z, deathAngle, Time.time - lastDeathTS);
-			head.transform.rotation = Quaternion.Euler (new Vector3(0, 0, value));
+			float headAngle = Mathf.Lerp(flippedHead.z, deathAngle, Time.time - lastDeathTS);
+			head.transform.rotation = Quaternion.Euler (new Vector3(0, 0, headAngle));
 
 			helmet.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);
 			eyes.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);
