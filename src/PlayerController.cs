@@ -656,11 +656,11 @@ public class PlayerController : MonoBehaviour {
 				}
 				Singleton<AdviceHelper>.Instance.ShowAdvice("Repair");
 			} else {
-				int prewGrade = weaponController.currentGradeId;
+				int previousGrade = weaponController.currentGradeId;
 				weaponController.Upgrade();
 				// If the grade did not change (likely already at top grade), the weapon is simply
 				// fully repaired.
-				if (prewGrade == weaponController.currentGradeId) {
+				if (previousGrade == weaponController.currentGradeId) {
 					weaponController.currentResource = Mathf.Floor(weaponController.resource);
 					Singleton<AdviceHelper>.Instance.ShowAdvice("Repair");
 					Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "fully repaired");
@@ -711,7 +711,7 @@ public class PlayerController : MonoBehaviour {
 		if (percent <= 0) return;
 		// percent is a share of maxHealth, rounded: 25% of 90 gives 22.5, rounded to 22.
 		float healAmount = Mathf.Round(maxHealth * (percent / 100));
-		float prewHealth = health;
+		float previousHealth = health;
 		health += healAmount;
 		if (health > maxHealth) {
 			health = maxHealth;
@@ -722,7 +722,7 @@ public class PlayerController : MonoBehaviour {
 			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup", "healed");
 		}
 		// Only the health actually gained is recorded, after clamping at maxHealth.
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Health recovered", health - prewHealth, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Health recovered", health - previousHealth, 0);
 		Singleton<RTInterface>.Instance.UpdateHearts();
 	}
 
