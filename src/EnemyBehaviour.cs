@@ -484,15 +484,15 @@ public class EnemyBehaviour : MonoBehaviour {
 		if (HasPerk (0)) {
 			if (Time.time < visibilityChangedTS + fullInvisTime) {
 				foreach (SpriteRenderer spriteRen in spritesToHide) {
-					Color ninja = spriteRen.color;
+					Color spriteColor = spriteRen.color;
 
 					if (isInvisible) {
-						ninja.a = Mathf.Lerp(1f, 0f, (Time.time - visibilityChangedTS) / fullInvisTime);
+						spriteColor.a = Mathf.Lerp(1f, 0f, (Time.time - visibilityChangedTS) / fullInvisTime);
 					} else {
-						ninja.a = Mathf.Lerp(0f, 1f, (Time.time - visibilityChangedTS) / fullInvisTime);
+						spriteColor.a = Mathf.Lerp(0f, 1f, (Time.time - visibilityChangedTS) / fullInvisTime);
 					}
 
-					spriteRen.color = ninja;
+					spriteRen.color = spriteColor;
 				}
 			}
 		}
