@@ -924,8 +924,8 @@ public class EnemyBehaviour : MonoBehaviour {
 			return;
 		}
 
-		float toTargetMagnitude = toTarget.x / toTarget.magnitude;
-		float resMove = crownMove * toTargetMagnitude;
+		float toTargetUnitX = toTarget.x / toTarget.magnitude;
+		float resMove = crownMove * toTargetUnitX;
 		crown.localRotation = Quaternion.Lerp (crown.localRotation, Quaternion.Euler (0, 0, resMove), Time.fixedDeltaTime * 8f);
 	}
 
