@@ -1249,7 +1249,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		Singleton<AdviceHelper>.Instance.ShowAdvice ("CrownOnLevel");
 	}
 
-	protected virtual void SetVisibility(bool val) {
+	protected virtual void SetVisibility(bool isVisible) {
 		if (!HasPerk (0)) {
 			return;
 		}
@@ -1260,9 +1260,9 @@ public class EnemyBehaviour : MonoBehaviour {
 
 		// Changes state only when the visibility actually flips, so the fade timer is not
 		// restarted every frame. A stunned monster keeps its current visibility.
-		if (isInvisible == val) {
+		if (isInvisible == isVisible) {
 			visibilityChangedTS = Time.time;
-			isInvisible = !val;
+			isInvisible = !isVisible;
 		}
 	}
 
