@@ -520,7 +520,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		if (HasPerk (10) || toTarget.magnitude <= viewDistance) {
 			 if (!playerController.isDead) {
 				int raycastMask = (1 << 12) | (1 << 13);
-				RaycastHit2D hit2D = Physics2D.Raycast((Vector2)transform.position, (Vector2)toTarget, 
+				RaycastHit2D hit2D = Physics2D.Raycast(transform.position, toTarget, 
 					(HasPerk (10))? toTarget.magnitude : viewDistance, raycastMask);
 				if (hit2D && hit2D.collider.gameObject.tag == "Player") {
 					lastSeenPlayerPosition = player.transform.position;
@@ -802,7 +802,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		foreach (GameObject go in objects) {
 			Vector2 distance = go.transform.position - transform.position;
 			int raycastMask = 1 << 13;
-			RaycastHit2D hit2D = Physics2D.Raycast((Vector2)transform.position, distance, distance.magnitude, raycastMask);
+			RaycastHit2D hit2D = Physics2D.Raycast(transform.position, distance, distance.magnitude, raycastMask);
 			if (!hit2D) {
 				visible.Add (go);
 			}
