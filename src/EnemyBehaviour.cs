@@ -925,8 +925,8 @@ public class EnemyBehaviour : MonoBehaviour {
 		}
 
 		float toTargetUnitX = toTarget.x / toTarget.magnitude;
-		float resMove = crownMove * toTargetUnitX;
-		crown.localRotation = Quaternion.Lerp (crown.localRotation, Quaternion.Euler (0, 0, resMove), Time.fixedDeltaTime * 8f);
+		float crownAngle = crownMove * toTargetUnitX;
+		crown.localRotation = Quaternion.Lerp (crown.localRotation, Quaternion.Euler (0, 0, crownAngle), Time.fixedDeltaTime * 8f);
 	}
 
 	protected virtual bool IsFlipAllowed () {
