@@ -674,10 +674,10 @@ public class PlayerController : MonoBehaviour {
 		}
 		// Ammo is not clamped to maxAmmo. With maxAmmo 10 and ammo 25, this adds 2.
 		if (ammo > 0 && secondaryWeaponController.isRechargable) {
-			int curValue =  Mathf.FloorToInt (secondaryWeaponController.maxAmmo * ammo / 100);
-			secondaryWeaponController.currentAmmo += curValue;
+			int addedAmmo =  Mathf.FloorToInt (secondaryWeaponController.maxAmmo * ammo / 100);
+			secondaryWeaponController.currentAmmo += addedAmmo;
 			if (canCount) {
-				Singleton<RTInterface>.Instance.ShowPopup("SecondaryPopup", curValue + " " + secondaryWeaponController.ammoName + "s");
+				Singleton<RTInterface>.Instance.ShowPopup("SecondaryPopup", addedAmmo + " " + secondaryWeaponController.ammoName + "s");
 			} else {
 				Singleton<RTInterface>.Instance.ShowPopup("SecondaryPopup", "more " + secondaryWeaponController.ammoName + "s");
 			}
