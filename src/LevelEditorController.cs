@@ -445,8 +445,8 @@ public class LevelEditorController : MonoBehaviour {
 		int portalCount = 0;
 		int chestCount = 0;
 		//Check the map
-		foreach (int i in levelMap) {
-			switch (i) {
+		foreach (int tileType in levelMap) {
+			switch (tileType) {
 			case TILE_PLAYERSPAWN:
 				playerSpawns++;
 				break;
