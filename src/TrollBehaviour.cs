@@ -50,9 +50,9 @@ public class TrollBehaviour : EnemyBehaviour
         startingPerks = new int[] { };
         availablePerks = new int[] 
         {  
-            10, 14, 20, 
-            11, 6,  8,  
-            19, 23
+            PerkHelper.SHARP_EYED, PerkHelper.THROWBACK, PerkHelper.TOUGH_GUY, 
+            PerkHelper.TRAPPER, PerkHelper.DOT_BLEED, PerkHelper.REGENERATION, 
+            PerkHelper.UNSTOPABLE, PerkHelper.BODY_SLAM
         };
 
         // getting parameters defined in inspector
@@ -90,7 +90,7 @@ public class TrollBehaviour : EnemyBehaviour
             return;
 
         //bodySlam
-        if (HasPerk(23))
+        if (HasPerk(PerkHelper.BODY_SLAM))
         {
             if (isBodySlamLaunched)
             {
