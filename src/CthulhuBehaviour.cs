@@ -68,7 +68,7 @@ public class CthulhuBehaviour : EnemyBehaviour
         // The field values below are copied into the base-class fields before base.Start(), which
         // is expected to read them.
         startingPerks = new int[] { };
-        availablePerks = new int[] { 10, 2, PerkHelper.POISONSPIT, PerkHelper.MAGIC_BARRIER, PerkHelper.INK_CLOUD, 14, 16, 20, 21, 22, PerkHelper.BODY_SLAM };
+        availablePerks = new int[] { PerkHelper.SHARP_EYED, PerkHelper.POISONTRAIL, PerkHelper.POISONSPIT, PerkHelper.MAGIC_BARRIER, PerkHelper.INK_CLOUD, PerkHelper.THROWBACK, PerkHelper.SLOW_DOWN, PerkHelper.TOUGH_GUY, PerkHelper.SMART_GUY, PerkHelper.TRAP_HATER, PerkHelper.BODY_SLAM };
 
         poisonDrop = poisonObject;
         poisonDropDelay = poisonDelay;
