@@ -103,15 +103,15 @@ public class TrollBehaviour : EnemyBehaviour
                     // 20%; with a 1 s duration that is 0.8 s up and 0.2 s down.
                     if (Time.time - bodySlamStartedTS < bodySlamDuration * 0.8f)
                     {
-                        float v1 = (Time.time - bodySlamStartedTS) / (bodySlamDuration * 0.8f);
+                        float progress = (Time.time - bodySlamStartedTS) / (bodySlamDuration * 0.8f);
                         head.transform.localPosition = Vector3.Lerp(baseHeadPosition, 
-                            baseHeadPosition + new Vector3(0, bodySlamHeight), v1);
+                            baseHeadPosition + new Vector3(0, bodySlamHeight), progress);
                     }
                     else
                     {
-                        float v1 = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f)) / (bodySlamDuration * 0.2f);
+                        float progress = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f)) / (bodySlamDuration * 0.2f);
                         head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0, bodySlamHeight),
-                            baseHeadPosition, v1);
+                            baseHeadPosition, progress);
                     }
                 }
                 else
