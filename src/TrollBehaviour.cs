@@ -159,14 +159,14 @@ public class TrollBehaviour : EnemyBehaviour
         // ready pose holds only while AttackPlayer keeps being called.
         if (!isAttackLaunched)
         {
-            Transform dirT;
+            Transform targetPoint;
             if (canAttack)
             {
                 if (attackDirection.x >= 0)
-                    dirT = weaponPivot.transform.FindChild("RightReadyPoint");
+                    targetPoint = weaponPivot.transform.FindChild("RightReadyPoint");
                 else
-                    dirT = weaponPivot.transform.FindChild("LeftReadyPoint");
-                Helper.TransformLerp(ref weaponTransform, dirT, Time.fixedDeltaTime * 6.0f);
+                    targetPoint = weaponPivot.transform.FindChild("LeftReadyPoint");
+                Helper.TransformLerp(ref weaponTransform, targetPoint, Time.fixedDeltaTime * 6.0f);
                 canAttack = false;
             }
             else
@@ -181,15 +181,15 @@ public class TrollBehaviour : EnemyBehaviour
             // then cooldown; the delay is measured from lastAttackTS.
             if (Time.time < attackLaunchedTS + chargeDuration)
             {
-                Transform dirT;
+                Transform targetPoint;
                 if (attackDirection.x >= 0)
-                    dirT = rightChargePoint;
+                    targetPoint = rightChargePoint;
                 else
-                    dirT = leftChargePoint;
+                    targetPoint = leftChargePoint;
                 // t goes from 0 to 1 over the charge, so the weapon reaches the charge point just
                 // as the swing begins.
                 float t = (Time.time - attackLaunchedTS) / chargeDuration;
-                Helper.TransformLerp(ref weaponTransform, dirT, t);
+                Helper.TransformLerp(ref weaponTransform, targetPoint, t);
                 isAttackSoundLaunched = false;
             }
             else if (Time.time < attackLaunchedTS + chargeDuration + attackDuration)
@@ -202,13 +202,13 @@ public class TrollBehaviour : EnemyBehaviour
                     gameObject.GetComponent<AudioSource>().PlayOneShot(attackSounds[UnityEngine.Random.Range(0, attackSounds.Length)]);
                     isAttackSoundLaunched = true;
                 }
-                Transform dirT;
+                Transform targetPoint;
                 if (attackDirection.x >= 0)
-                    dirT = weaponPivot.transform.FindChild("AttackPointRight");
+                    targetPoint = weaponPivot.transform.FindChild("AttackPointRight");
                 else
-                    dirT = weaponPivot.transform.FindChild("AttackPointLeft");
+                    targetPoint = weaponPivot.transform.FindChild("AttackPointLeft");
                 float t = (Time.time - (attackLaunchedTS+chargeDuration)) / attackDuration;
-                Helper.TransformLerp(ref weaponTransform, dirT, t);
+                Helper.TransformLerp(ref weaponTransform, targetPoint, t);
             }
             else
             {
