@@ -351,11 +351,11 @@ public class CthulhuBehaviour : EnemyBehaviour
     private void Spit()
     {
         var spit = Instantiate(spitObject, spitPivot.transform.position, transform.rotation) as GameObject;
-        ProjectileBehaviour spitB = spit.GetComponent<ProjectileBehaviour>();
-        spitB.direction = toTarget;
+        ProjectileBehaviour spitProjectile = spit.GetComponent<ProjectileBehaviour>();
+        spitProjectile.direction = toTarget;
         // Damage grows linearly with level. With spitDamage 10 and 2 per level, level 3 deals 14.
-        spitB.damage = spitDamage + (level - 1) * spitDamagePerLevel;
-        spitB.owner = displayName;
+        spitProjectile.damage = spitDamage + (level - 1) * spitDamagePerLevel;
+        spitProjectile.owner = displayName;
 
         gameObject.GetComponent<AudioSource>().PlayOneShot(spitSound);
     }
