@@ -134,15 +134,15 @@ public class CthulhuBehaviour : EnemyBehaviour
                     // the head climbs for 0.8s and falls for 0.2s.
                     if(Time.time - bodySlamStartedTS < bodySlamDuration * 0.8f)
                     {
-                        var p = (Time.time - bodySlamStartedTS)/(bodySlamDuration * 0.8f);
-                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition, baseHeadPosition + new Vector3(0,bodySlamHeight), p);
+                        var progress = (Time.time - bodySlamStartedTS)/(bodySlamDuration * 0.8f);
+                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition, baseHeadPosition + new Vector3(0,bodySlamHeight), progress);
                     }
                     else 
                     {
                         // Descent phase: progress runs 0..1 over the last 20% of the slam,
                         // bringing the head back from the peak to its stored resting position.
-                        var p = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f))/(bodySlamDuration * 0.2f);
-                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0,bodySlamHeight), baseHeadPosition, p);
+                        var progress = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f))/(bodySlamDuration * 0.2f);
+                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0,bodySlamHeight), baseHeadPosition, progress);
                     }
                 }
                 else
