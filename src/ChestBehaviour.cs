@@ -281,11 +281,11 @@ public class ChestBehaviour : MonoBehaviour {
 		bool isFound = false;
 		while (!isFound) {
 			upg = upgrades[Random.Range(0, upgrades.Length)];
-			PickUpUpgradeBehaviour pwb = upg.GetComponent<PickUpUpgradeBehaviour>();
-			if (CheckMaxUpgrades(pwb.DisplayName)) {
+			PickUpUpgradeBehaviour upgradePick = upg.GetComponent<PickUpUpgradeBehaviour>();
+			if (CheckMaxUpgrades(upgradePick.DisplayName)) {
 				isFound = true;
 			} else {
-				Debug.Log("Too many " + pwb.DisplayName + "s!");
+				Debug.Log("Too many " + upgradePick.DisplayName + "s!");
 			}
 		}
 		pickUp = Instantiate(upg, pickUpPivot.position, pickUpPivot.rotation) as GameObject;
