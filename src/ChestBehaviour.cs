@@ -53,35 +53,35 @@ public class ChestBehaviour : MonoBehaviour {
 	/// </summary>
 	void UpdateContent () {
 		unlockedWeapon = new List<GameObject>(weapon);
-		string removeWeapon = string.Empty;
+		string removedNames = string.Empty;
 		foreach (GameObject weap in weapon) {
 			PickUpWeaponBehaviour pick = weap.GetComponent<PickUpWeaponBehaviour>();
 			string unlock = pick.unlock;
 			if (!Singleton<ProgressionHelper>.Instance.IsUnlocked(unlock)) {
 				unlockedWeapon.Remove(weap);
-				removeWeapon += unlock + ", ";
+				removedNames += unlock + ", ";
 			}
 		}
-		if (removeWeapon.Length > 0) {
-			Debug.Log("Removing " + removeWeapon + "from weapon list");
+		if (removedNames.Length > 0) {
+			Debug.Log("Removing " + removedNames + "from weapon list");
 		}
 
 		unlockedSecondary = new List<GameObject>(secondaryWeapon);
-		removeWeapon = string.Empty;
+		removedNames = string.Empty;
 		foreach (GameObject weap in secondaryWeapon) {
 			PickUpSecondaryWeaponBehaviour pick = weap.GetComponent<PickUpSecondaryWeaponBehaviour>();
 			string unlock = pick.unlock;
 			if (!Singleton<ProgressionHelper>.Instance.IsUnlocked(unlock)) {
 				unlockedSecondary.Remove(weap);
-				removeWeapon += unlock + ", ";
+				removedNames += unlock + ", ";
 			}
 			if (pick.isMagic && !player.knowsMagic) {
 				unlockedSecondary.Remove(weap);
-				removeWeapon += pick.DisplayName + ", ";
+				removedNames += pick.DisplayName + ", ";
 			}
 		}
-		if (removeWeapon.Length > 0) {
-			Debug.Log("Removing " + removeWeapon + "from secondary weapon list");
+		if (removedNames.Length > 0) {
+			Debug.Log("Removing " + removedNames + "from secondary weapon list");
 		}
 	}
 
