@@ -169,8 +169,8 @@ public class LevelGenerator : Singleton<LevelGenerator> {
 				continue;
 			}
 			foreach (FileInfo file in dir.GetFiles()) {
-				string[] filePathPure = file.Name.Split('.');
-				if (filePathPure.Length != 2 || filePathPure[1] != "drl") {
+				string[] nameParts = file.Name.Split('.');
+				if (nameParts.Length != 2 || nameParts[1] != "drl") {
 					continue;
 				}
 				BinaryFormatter formatter = new BinaryFormatter();
