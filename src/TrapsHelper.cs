@@ -292,9 +292,9 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 		}
 
 		switch (map[x, y]) {
-			case 1:
-			case 2:
-			case 8:
+			case LevelEditorController.TILE_SMALLPILLAR:
+			case LevelEditorController.TILE_BIGPILLAR_ORIGIN:
+			case LevelEditorController.TILE_BIGPILLAR_PART:
 				return true;
 			default:
 				return false;
@@ -307,13 +307,13 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 		}
 
 		switch (map[x, y]) {
-			case 1:
-			case 2:
-			case 5:
-			case 6:
-			case 7:
-			case 8:
-			case 9:
+			case LevelEditorController.TILE_SMALLPILLAR:
+			case LevelEditorController.TILE_BIGPILLAR_ORIGIN:
+			case LevelEditorController.TILE_PLAYERSPAWN:
+			case LevelEditorController.TILE_CHEST:
+			case LevelEditorController.TILE_PORTAL:
+			case LevelEditorController.TILE_BIGPILLAR_PART:
+			case LevelEditorController.TILE_COLLECTIBLE:
 				return false;
 			default:
 				return true;
