@@ -19,7 +19,7 @@ public class TrapVariants {
 }
 
 public class TrapsHelper : Singleton<TrapsHelper> {
-	private const int GRID_SIZE = 19;
+	private const int GRID_SIZE = LevelEditorController.LEVEL_SIZE;
 
 	private int[,] map;
 
@@ -321,7 +321,7 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 	}
 
 	private Vector3 GetPositionByTile(float _x, float _y) {
-		float size = 1;
+		float size = LevelEditorController.TILE_SIZE;
 		float gridSize = GRID_SIZE;
 
 		float shift = size * gridSize * 0.5f;
