@@ -92,7 +92,7 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 			locations.Remove(trapPlace);
 
 			var variant = trapPlace.variants[UnityEngine.Random.Range(0, trapPlace.variants.Count)];
-			GameObject.Instantiate(trap, GetPositionByTile(trapPlace.x, trapPlace.y), Quaternion.Euler(new Vector3(0, 0, (float)-90 * variant)));
+			GameObject.Instantiate(trap, GetPositionByTile(trapPlace.x, trapPlace.y), Quaternion.Euler(new Vector3(0, 0, -90 * variant)));
 		}
 	}
 
