@@ -89,10 +89,10 @@ public class RTInterface : Singleton<RTInterface>  {
     }
     
     /// <summary>
-    /// l is -1 to hide the marks, 1 to 25 for the first run, and 26 upward for the second run on
+    /// level is -1 to hide the marks, 1 to 25 for the first run, and 26 upward for the second run on
     /// the other rock. For example, level 27 shows marks[1] on rockSecondRun.
     /// </summary>
-    public void SetLevel(int l) {
+    public void SetLevel(int level) {
         if (!GameObject.Find("LevelPanel"))
             return;
         
@@ -100,17 +100,17 @@ public class RTInterface : Singleton<RTInterface>  {
         timerLaunched = false;
         GameObject.Find("LevelPanel").transform.FindChild("Hourglass").GetComponent<AudioSource>().Stop();
         
-        if (l == -1) {
+        if (level == -1) {
             marksImage.color = Color.clear;
         } else {
             marksImage.color = Color.white;
             
-            if (l <= 25) {
+            if (level <= 25) {
                 rockImage.sprite = rock;
-                marksImage.sprite = marks[l - 1]; 
+                marksImage.sprite = marks[level - 1]; 
             } else {
                 rockImage.sprite = rockSecondRun;
-                marksImage.sprite = marks[l - 26]; 
+                marksImage.sprite = marks[level - 26]; 
             }
         }
     }
