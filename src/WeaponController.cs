@@ -265,13 +265,13 @@ public abstract class WeaponController : MonoBehaviour {
 		ActivateGrade(currentGradeName);
 	}
 	
-	private void ActivateGrade(string name)
+	private void ActivateGrade(string gradeName)
 	{
 		foreach (WeaponGradeInfo grade in grades)
 		{
 			if (!grade.gradeObject)
 				continue;
-			if (grade.name == name)
+			if (grade.name == gradeName)
 				grade.gradeObject.SetActive(true);
 			else
 				grade.gradeObject.SetActive(false);
