@@ -265,15 +265,15 @@ public class BillboardBehaviour : Singleton<BillboardBehaviour>
         }
 
         // Monster panels are paired with enemies in the order FindGameObjectsWithTag returns them;
-        // there must be at least as many "Enemy" objects as panels, or enemyDesc[0] throws.
+        // there must be at least as many "Enemy" objects as panels, or unpairedEnemies[0] throws.
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 
-        var enemyDesc = new System.Collections.Generic.List<GameObject>(enemies);
+        var unpairedEnemies = new System.Collections.Generic.List<GameObject>(enemies);
 
         foreach (MonsterInfoBehaviour monsterInfo in monsterInfos)
         {
-            monsterInfo.SetMonster(enemyDesc[0].GetComponent<EnemyBehaviour>());
-            enemyDesc.RemoveAt(0);
+            monsterInfo.SetMonster(unpairedEnemies[0].GetComponent<EnemyBehaviour>());
+            unpairedEnemies.RemoveAt(0);
         }
     }
 }
