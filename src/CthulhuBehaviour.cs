@@ -68,7 +68,7 @@ public class CthulhuBehaviour : EnemyBehaviour
         // The field values below are copied into the base-class fields before base.Start(), which
         // is expected to read them.
         startingPerks = new int[] { };
-        availablePerks = new int[] { 10, 2, PerkHelper.POISONSPIT, PerkHelper.MAGIC_BARRIER, PerkHelper.INK_CLOUD, 14, 16, 20, 21, 22, PerkHelper.BODY_SLAM };
+        availablePerks = new int[] { PerkHelper.SHARP_EYED, PerkHelper.POISONTRAIL, PerkHelper.POISONSPIT, PerkHelper.MAGIC_BARRIER, PerkHelper.INK_CLOUD, PerkHelper.THROWBACK, PerkHelper.SLOW_DOWN, PerkHelper.TOUGH_GUY, PerkHelper.SMART_GUY, PerkHelper.TRAP_HATER, PerkHelper.BODY_SLAM };
 
         poisonDrop = poisonObject;
         poisonDropDelay = poisonDelay;
@@ -134,15 +134,15 @@ public class CthulhuBehaviour : EnemyBehaviour
                     // the head climbs for 0.8s and falls for 0.2s.
                     if(Time.time - bodySlamStartedTS < bodySlamDuration * 0.8f)
                     {
-                        var p = (Time.time - bodySlamStartedTS)/(bodySlamDuration * 0.8f);
-                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition, baseHeadPosition + new Vector3(0,bodySlamHeight), p);
+                        var progress = (Time.time - bodySlamStartedTS)/(bodySlamDuration * 0.8f);
+                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition, baseHeadPosition + new Vector3(0,bodySlamHeight), progress);
                     }
                     else 
                     {
                         // Descent phase: progress runs 0..1 over the last 20% of the slam,
                         // bringing the head back from the peak to its stored resting position.
-                        var p = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f))/(bodySlamDuration * 0.2f);
-                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0,bodySlamHeight), baseHeadPosition, p);
+                        var progress = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f))/(bodySlamDuration * 0.2f);
+                        head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0,bodySlamHeight), baseHeadPosition, progress);
                     }
                 }
                 else
@@ -351,11 +351,11 @@ public class CthulhuBehaviour : EnemyBehaviour
     private void Spit()
     {
         var spit = Instantiate(spitObject, spitPivot.transform.position, transform.rotation) as GameObject;
-        ProjectileBehaviour spitB = spit.GetComponent<ProjectileBehaviour>();
-        spitB.direction = toTarget;
+        ProjectileBehaviour spitProjectile = spit.GetComponent<ProjectileBehaviour>();
+        spitProjectile.direction = toTarget;
         // Damage grows linearly with level. With spitDamage 10 and 2 per level, level 3 deals 14.
-        spitB.damage = spitDamage + (level - 1) * spitDamagePerLevel;
-        spitB.owner = displayName;
+        spitProjectile.damage = spitDamage + (level - 1) * spitDamagePerLevel;
+        spitProjectile.owner = displayName;
 
         gameObject.GetComponent<AudioSource>().PlayOneShot(spitSound);
     }

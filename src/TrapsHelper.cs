@@ -19,7 +19,7 @@ public class TrapVariants {
 }
 
 public class TrapsHelper : Singleton<TrapsHelper> {
-	private const int GRID_SIZE = 19;
+	private const int GRID_SIZE = LevelEditorController.LEVEL_SIZE;
 
 	private int[,] map;
 
@@ -92,7 +92,7 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 			locations.Remove(trapPlace);
 
 			var variant = trapPlace.variants[UnityEngine.Random.Range(0, trapPlace.variants.Count)];
-			GameObject.Instantiate(trap, GetPositionByTile(trapPlace.x, trapPlace.y), Quaternion.Euler(new Vector3(0, 0, (float)-90 * variant)));
+			GameObject.Instantiate(trap, GetPositionByTile(trapPlace.x, trapPlace.y), Quaternion.Euler(new Vector3(0, 0, -90 * variant)));
 		}
 	}
 
@@ -292,9 +292,9 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 		}
 
 		switch (map[x, y]) {
-			case 1:
-			case 2:
-			case 8:
+			case LevelEditorController.TILE_SMALLPILLAR:
+			case LevelEditorController.TILE_BIGPILLAR_ORIGIN:
+			case LevelEditorController.TILE_BIGPILLAR_PART:
 				return true;
 			default:
 				return false;
@@ -307,13 +307,13 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 		}
 
 		switch (map[x, y]) {
-			case 1:
-			case 2:
-			case 5:
-			case 6:
-			case 7:
-			case 8:
-			case 9:
+			case LevelEditorController.TILE_SMALLPILLAR:
+			case LevelEditorController.TILE_BIGPILLAR_ORIGIN:
+			case LevelEditorController.TILE_PLAYERSPAWN:
+			case LevelEditorController.TILE_CHEST:
+			case LevelEditorController.TILE_PORTAL:
+			case LevelEditorController.TILE_BIGPILLAR_PART:
+			case LevelEditorController.TILE_COLLECTIBLE:
 				return false;
 			default:
 				return true;
@@ -321,7 +321,7 @@ public class TrapsHelper : Singleton<TrapsHelper> {
 	}
 
 	private Vector3 GetPositionByTile(float _x, float _y) {
-		float size = 1;
+		float size = LevelEditorController.TILE_SIZE;
 		float gridSize = GRID_SIZE;
 
 		float shift = size * gridSize * 0.5f;

@@ -50,9 +50,9 @@ public class TrollBehaviour : EnemyBehaviour
         startingPerks = new int[] { };
         availablePerks = new int[] 
         {  
-            10, 14, 20, 
-            11, 6,  8,  
-            19, 23
+            PerkHelper.SHARP_EYED, PerkHelper.THROWBACK, PerkHelper.TOUGH_GUY, 
+            PerkHelper.TRAPPER, PerkHelper.DOT_BLEED, PerkHelper.REGENERATION, 
+            PerkHelper.UNSTOPABLE, PerkHelper.BODY_SLAM
         };
 
         // getting parameters defined in inspector
@@ -90,7 +90,7 @@ public class TrollBehaviour : EnemyBehaviour
             return;
 
         //bodySlam
-        if (HasPerk(23))
+        if (HasPerk(PerkHelper.BODY_SLAM))
         {
             if (isBodySlamLaunched)
             {
@@ -103,15 +103,15 @@ public class TrollBehaviour : EnemyBehaviour
                     // 20%; with a 1 s duration that is 0.8 s up and 0.2 s down.
                     if (Time.time - bodySlamStartedTS < bodySlamDuration * 0.8f)
                     {
-                        float v1 = (Time.time - bodySlamStartedTS) / (bodySlamDuration * 0.8f);
+                        float progress = (Time.time - bodySlamStartedTS) / (bodySlamDuration * 0.8f);
                         head.transform.localPosition = Vector3.Lerp(baseHeadPosition, 
-                            baseHeadPosition + new Vector3(0, bodySlamHeight), v1);
+                            baseHeadPosition + new Vector3(0, bodySlamHeight), progress);
                     }
                     else
                     {
-                        float v1 = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f)) / (bodySlamDuration * 0.2f);
+                        float progress = (Time.time - (bodySlamStartedTS + bodySlamDuration * 0.8f)) / (bodySlamDuration * 0.2f);
                         head.transform.localPosition = Vector3.Lerp(baseHeadPosition + new Vector3(0, bodySlamHeight),
-                            baseHeadPosition, v1);
+                            baseHeadPosition, progress);
                     }
                 }
                 else
@@ -159,14 +159,14 @@ public class TrollBehaviour : EnemyBehaviour
         // ready pose holds only while AttackPlayer keeps being called.
         if (!isAttackLaunched)
         {
-            Transform dirT;
+            Transform targetPoint;
             if (canAttack)
             {
                 if (attackDirection.x >= 0)
-                    dirT = weaponPivot.transform.FindChild("RightReadyPoint");
+                    targetPoint = weaponPivot.transform.FindChild("RightReadyPoint");
                 else
-                    dirT = weaponPivot.transform.FindChild("LeftReadyPoint");
-                Helper.TransformLerp(ref weaponTransform, dirT, Time.fixedDeltaTime * 6.0f);
+                    targetPoint = weaponPivot.transform.FindChild("LeftReadyPoint");
+                Helper.TransformLerp(ref weaponTransform, targetPoint, Time.fixedDeltaTime * 6.0f);
                 canAttack = false;
             }
             else
@@ -181,15 +181,15 @@ public class TrollBehaviour : EnemyBehaviour
             // then cooldown; the delay is measured from lastAttackTS.
             if (Time.time < attackLaunchedTS + chargeDuration)
             {
-                Transform dirT;
+                Transform targetPoint;
                 if (attackDirection.x >= 0)
-                    dirT = rightChargePoint;
+                    targetPoint = rightChargePoint;
                 else
-                    dirT = leftChargePoint;
+                    targetPoint = leftChargePoint;
                 // t goes from 0 to 1 over the charge, so the weapon reaches the charge point just
                 // as the swing begins.
                 float t = (Time.time - attackLaunchedTS) / chargeDuration;
-                Helper.TransformLerp(ref weaponTransform, dirT, t);
+                Helper.TransformLerp(ref weaponTransform, targetPoint, t);
                 isAttackSoundLaunched = false;
             }
             else if (Time.time < attackLaunchedTS + chargeDuration + attackDuration)
@@ -202,13 +202,13 @@ public class TrollBehaviour : EnemyBehaviour
                     gameObject.GetComponent<AudioSource>().PlayOneShot(attackSounds[UnityEngine.Random.Range(0, attackSounds.Length)]);
                     isAttackSoundLaunched = true;
                 }
-                Transform dirT;
+                Transform targetPoint;
                 if (attackDirection.x >= 0)
-                    dirT = weaponPivot.transform.FindChild("AttackPointRight");
+                    targetPoint = weaponPivot.transform.FindChild("AttackPointRight");
                 else
-                    dirT = weaponPivot.transform.FindChild("AttackPointLeft");
+                    targetPoint = weaponPivot.transform.FindChild("AttackPointLeft");
                 float t = (Time.time - (attackLaunchedTS+chargeDuration)) / attackDuration;
-                Helper.TransformLerp(ref weaponTransform, dirT, t);
+                Helper.TransformLerp(ref weaponTransform, targetPoint, t);
             }
             else
             {
