@@ -51,7 +51,7 @@ public class MadBirdBehaviour : EnemyBehaviour {
 	
 	protected override void Start (){
 		startingPerks = new int[]{};
-		availablePerks = new int[]{10, 11, 6, 1, 13, 16, 17};
+		availablePerks = new int[]{PerkHelper.SHARP_EYED, PerkHelper.TRAPPER, PerkHelper.DOT_BLEED, PerkHelper.RAGE, PerkHelper.SMOKE_BOMB, PerkHelper.SLOW_DOWN, PerkHelper.EVASION};
 
 
 		// These assignments must stay before base.Start(), which runs afterwards and may read
@@ -88,7 +88,7 @@ public class MadBirdBehaviour : EnemyBehaviour {
 			return;
 		}
 
-		if (HasPerk(13)){
+		if (HasPerk(PerkHelper.SMOKE_BOMB)){
 			CheckSmokeBomb();
 		}
 
