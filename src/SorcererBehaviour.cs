@@ -49,7 +49,7 @@ public class SorcererBehaviour : EnemyBehaviour {
 	
 	protected override void Start (){
 		startingPerks = new int[]{};
-		availablePerks = new int[]{10, 0, 14, 7, 18, 21, 22};
+		availablePerks = new int[]{PerkHelper.SHARP_EYED, PerkHelper.STEALTH, PerkHelper.THROWBACK, PerkHelper.MAGIC_BARRIER, PerkHelper.FIREBALL, PerkHelper.SMART_GUY, PerkHelper.TRAP_HATER};
 
 		throwBackChance = throwbackChance;
 		throwBackDuration = throwbackDuration;
@@ -85,7 +85,7 @@ public class SorcererBehaviour : EnemyBehaviour {
 		// A cast starts only outside fireballDistance and never during a melee attack; isBusy
 		// blocks other actions until it fires.
 		if (!isStunned && !isBusy && isPlayerSeen && !isAttackLaunched && !isCastingFireball
-		    && HasPerk(18) && (Time.time - lastFireballThrowedTS > fireballRecharge)
+		    && HasPerk(PerkHelper.FIREBALL) && (Time.time - lastFireballThrowedTS > fireballRecharge)
 		    && toTarget.magnitude > fireballDistance){
 			fireballCastStartedTS = Time.time;
 			isBusy = true;
@@ -188,7 +188,7 @@ public class SorcererBehaviour : EnemyBehaviour {
 			base.GetDamage(damage, throwBack, stun, spawnSplatters);
 			// The barrier check runs after damage is applied, so the hit that drops health below
 			// the threshold still lands.
-			if (!HasPerk(7)){return;}
+			if (!HasPerk(PerkHelper.MAGIC_BARRIER)){return;}
 			float healthPercent = health/maxHealth;
 			// barrierHealthTreshold is a fraction of maxHealth; for example 0.3 means below 30%.
 			if (!isStunned && !isDead && healthPercent < barrierHealthTreshold && Time.time > barrierActivatedTS + barrierRecharge){
