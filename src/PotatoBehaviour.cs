@@ -52,7 +52,7 @@ public class PotatoBehaviour : EnemyBehaviour {
 	
 	protected override void Start (){
 		startingPerks = new int[]{};
-		availablePerks = new int[]{11, 6, 9, 14, 17, 20, 23};
+		availablePerks = new int[]{PerkHelper.TRAPPER, PerkHelper.DOT_BLEED, PerkHelper.REVIVAL, PerkHelper.THROWBACK, PerkHelper.EVASION, PerkHelper.TOUGH_GUY, PerkHelper.BODY_SLAM};
 
 		
 		// Copied before base.Start() so the base setup uses these values.
@@ -86,7 +86,7 @@ public class PotatoBehaviour : EnemyBehaviour {
 		if (isDead || Singleton<GameController>.Instance.isControlDisabled()){return;}
 
 		
-		if (HasPerk(23)){
+		if (HasPerk(PerkHelper.BODY_SLAM)){
 			if (isBodySlamLaunched){
 				// The animator is turned off during the slam so it does not overwrite the head
 				// position set by hand; it is turned back on when the slam lands.
