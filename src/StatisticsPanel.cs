@@ -152,7 +152,7 @@ public class StatisticsPanel : MonoBehaviour {
             
             // Type 1 shows only its summary. Every other type shows current, average and max.
             switch (metric.type) {
-                case 1:
+                case Metric.TYPE_COUNTING:
                     instance.transform.FindChild("Name").gameObject.GetComponent<Text>().text =
                         metric.name.Replace(":", string.Empty);
                     instance.transform.FindChild("Last").gameObject.GetComponent<Text>().text =
