@@ -29,12 +29,12 @@ public class StatisticsPanel : MonoBehaviour {
         int i = 0;
         var wasLocked = false;
         foreach (Image seal in seals) {
-            UnlockInfo u = Singleton<ProgressionHelper>.Instance.unlocksInfo[i];
+            UnlockInfo info = Singleton<ProgressionHelper>.Instance.unlocksInfo[i];
             
-            if (u.isUnlocked()) {
+            if (info.isUnlocked()) {
                 seal.sprite = Singleton<ProgressionHelper>.Instance.unlocksInfo[i].seal;
-                seal.gameObject.GetComponent<ShowTooltip>().text = u.name;
-                seal.gameObject.GetComponent<ShowTooltip>().description = u.description;
+                seal.gameObject.GetComponent<ShowTooltip>().text = info.name;
+                seal.gameObject.GetComponent<ShowTooltip>().description = info.description;
             } else {
                 // Only the first locked seal gets the remaining-experience tooltip. Later locked
                 // seals keep their existing tooltip.
