@@ -12,7 +12,7 @@ public class StatisticsPanel : MonoBehaviour {
     
     private GameObject metricLine;
     private GameObject previousPanel;
-    private GameObject EventSystem;
+    private GameObject eventSystem;
     
     public void UpdateSeals () {
         var seals = new List<Image>();
@@ -90,8 +90,8 @@ public class StatisticsPanel : MonoBehaviour {
         gameObject.SetActive(false);
         
         // Shows back the outline
-        EventSystem = GameObject.Find("EventSystem");
-        EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("StartGameButton"));
+        eventSystem = GameObject.Find("EventSystem");
+        eventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("StartGameButton"));
 
         // Resets the reset button
         transform.FindChild("ResetButton").gameObject.SetActive(true);
@@ -109,8 +109,8 @@ public class StatisticsPanel : MonoBehaviour {
             transform.FindChild("ReallyButton").gameObject.SetActive(true);
 
             // Shows back the outline
-            EventSystem = GameObject.Find("EventSystem");
-            EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(transform.FindChild("ReallyButton").gameObject);
+            eventSystem = GameObject.Find("EventSystem");
+            eventSystem.GetComponent<EventSystem>().SetSelectedGameObject(transform.FindChild("ReallyButton").gameObject);
             isFirstClick = false;
         } else {
             Singleton<StatisticsHelper>.Instance.Save(true);
