@@ -142,8 +142,8 @@ public class AdviceHelper : Singleton<AdviceHelper>
 			return false;
 
 		var enemies = GameObject.FindGameObjectsWithTag ("Enemy");
-		foreach (GameObject enemiesObj in enemies) {
-			if (enemiesObj.GetComponent<EnemyBehaviour> ().isPlayerSeen)
+		foreach (GameObject enemy in enemies) {
+			if (enemy.GetComponent<EnemyBehaviour> ().isPlayerSeen)
 				return false;
 		}
 		return true;
