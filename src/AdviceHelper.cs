@@ -156,17 +156,17 @@ public class AdviceHelper : Singleton<AdviceHelper>
 	public void Save (bool reset = false)
 	{
 		// A reset writes zeros, marking every advice as unshown.
-		float[] advices = new float[this.advices.Length];
+		float[] shownTimes = new float[this.advices.Length];
 		if (!reset) {
-			for (int i = 0; i < advices.Length; i++) {
-				advices [i] = this.advices [i].shownTS;
+			for (int i = 0; i < shownTimes.Length; i++) {
+				shownTimes [i] = this.advices [i].shownTS;
 			}
 		}
 				
 		FileStream file = File.Open (saveFile, FileMode.OpenOrCreate);
 		BinaryWriter writer = new BinaryWriter (file);
-		writer.Write (advices.Length);
-		foreach (float shownTS in advices)
+		writer.Write (shownTimes.Length);
+		foreach (float shownTS in shownTimes)
 			writer.Write (shownTS);
 		writer.Flush ();
 		file.Close ();
@@ -176,15 +176,15 @@ public class AdviceHelper : Singleton<AdviceHelper>
 	{
 		if (File.Exists (saveFile)) {
 			FileStream file = File.Open (saveFile, FileMode.Open);
-			float[] advices = new float[this.advices.Length];
+			float[] shownTimes = new float[this.advices.Length];
 			int count;
 			try {
 				BinaryReader reader = new BinaryReader (file);
 				// Clamped to the current array size, so extra saved entries are ignored and new
 				// advices keep their defaults.
-				count = Mathf.Min (reader.ReadInt32 (), advices.Length);
+				count = Mathf.Min (reader.ReadInt32 (), shownTimes.Length);
 				for (int i = 0; i < count; i++) {
-					advices [i] = reader.ReadSingle ();
+					shownTimes [i] = reader.ReadSingle ();
 				}
 			} catch (System.Exception) {
 				return;
@@ -194,7 +194,7 @@ public class AdviceHelper : Singleton<AdviceHelper>
 			// Values are matched by index, so reordering the advices array shifts saved state onto
 			// other advices.
 			for (int i = 0; i < count; i++) {
-				this.advices [i].shownTS = advices [i];
+				this.advices [i].shownTS = shownTimes [i];
 			}
 		}
 	}
