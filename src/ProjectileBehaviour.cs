@@ -70,8 +70,8 @@ public class ProjectileBehaviour : MonoBehaviour {
 	// obsolete, better use trigger
 	void OnCollisionStay2D(Collision2D coll)
 	{
-		string tag = isPlayerProjectile ? "Enemy" : "Player";
-		if (coll.gameObject.tag == tag)
+		string targetTag = isPlayerProjectile ? "Enemy" : "Player";
+		if (coll.gameObject.tag == targetTag)
 		{
 			if (!isPlayerProjectile)
 				coll.gameObject.GetComponent<PlayerController>().Damage(damage, owner == string.Empty ? "Projectile" : owner);
