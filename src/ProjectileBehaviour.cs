@@ -106,11 +106,11 @@ public class ProjectileBehaviour : MonoBehaviour {
             // a weapon hit for durability.
             if (!isPlayerProjectile && other.gameObject.tag == "PlayerWeapon") // bonus for melee weapons
             {
-                WeaponController player = GameObject.FindWithTag("Player").GetComponent<PlayerController>().weaponController;
-                if (player.isDamaging)
+                WeaponController weaponController = GameObject.FindWithTag("Player").GetComponent<PlayerController>().weaponController;
+                if (weaponController.isDamaging)
                 {
                     LeaveSpot();
-                    player.damageDone = true;
+                    weaponController.damageDone = true;
                     Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, 0);
                 }
 			}
