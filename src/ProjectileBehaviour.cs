@@ -52,8 +52,7 @@ public class ProjectileBehaviour : MonoBehaviour {
 		if (direction.magnitude != 0)
 		{
 			float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
-			Quaternion angleQt = Quaternion.Euler(0, 0, angle);
-			transform.rotation = angleQt;
+			transform.rotation = Quaternion.Euler(0, 0, angle);
 		}
 		
 		if (transform.FindChild("sprite"))
