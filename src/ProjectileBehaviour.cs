@@ -57,9 +57,9 @@ public class ProjectileBehaviour : MonoBehaviour {
 		
 		if (transform.FindChild("sprite"))
 			sprite = transform.FindChild("sprite").gameObject;
-		Transform t = transform.FindChild("shadow");
-		if (t)
-			shadow = t.gameObject;
+		Transform shadowTransform = transform.FindChild("shadow");
+		if (shadowTransform)
+			shadow = shadowTransform.gameObject;
 		birthTS = Time.time;
         startingPosition = transform.position;
 
