@@ -22,7 +22,7 @@ public class LightningWeaponController : SecondaryWeaponController
     private Transform restingPoint;
     private Transform attackPoint;
     private GameObject lightning;
-    private bool isLightingActive;
+    private bool isLightningActive;
     private GameObject cross;
     private bool isAmmoInUse;
 
@@ -59,12 +59,12 @@ public class LightningWeaponController : SecondaryWeaponController
             if (nextChargeDepleteTS == 0f)
                 nextChargeDepleteTS = Time.time + ammoDuration;
                 
-            if (!isLightingActive)
+            if (!isLightningActive)
             {
                 ActivateLightning();
                 currentAmmo--;
                 isAmmoInUse = true;
-                isLightingActive = true;
+                isLightningActive = true;
             }
 
             // With 17% of a unit left, e.g. 0.17 s of a 1 s unit, the bolt is hidden and the
@@ -79,7 +79,7 @@ public class LightningWeaponController : SecondaryWeaponController
             // weapon is dropped.
             if (Time.time > nextChargeDepleteTS)
             {
-                isLightingActive = false;
+                isLightningActive = false;
                 if (currentAmmo <= 0)
                     Drop();
                 else
@@ -87,7 +87,7 @@ public class LightningWeaponController : SecondaryWeaponController
             }
         }
         else
-            isLightingActive = false;
+            isLightningActive = false;
     }
 
     protected void ActivateLightning()
@@ -150,7 +150,7 @@ public class LightningWeaponController : SecondaryWeaponController
 
     protected override void AttackAction()
     {
-        isLightingActive = false;
+        isLightningActive = false;
         isAmmoInUse = false;
         nextChargeDepleteTS = 0.0f;
         lightning.SetActive(false);
