@@ -25,7 +25,7 @@ public class BarbarianController : PlayerController
 
     List<string> dashedEnemies;
 
-    float dustCloundSize;
+    float dustCloudSize;
     Quaternion dustRotation;
 
     override protected void Start()
@@ -75,7 +75,7 @@ public class BarbarianController : PlayerController
             dashedEnemies.Clear();
             dustSpawner.maxSize = 1.5f;
 
-            dustCloundSize = 1.5f;
+            dustCloudSize = 1.5f;
             dustRotation = weapon.transform.rotation;
             SpawnDust();
             // Three clouds appear at 0%, 30% and 60% of the dash, each 0.8 times the last: 1.5,
@@ -91,8 +91,8 @@ public class BarbarianController : PlayerController
     void SpawnDust()
     {
         GameObject go = Instantiate(dustCloud, transform.position + new Vector3(0, -0.3f), dustRotation) as GameObject;
-        go.GetComponent<DashCloudBehaviour>().maxScale = dustCloundSize;
-        dustCloundSize *= 0.8f;
+        go.GetComponent<DashCloudBehaviour>().maxScale = dustCloudSize;
+        dustCloudSize *= 0.8f;
     }
 
     void OnCollisionStay2D(Collision2D coll)
