@@ -103,8 +103,8 @@ public class BarbarianController : PlayerController
             // name are treated as one.
             if (dashedEnemies.Contains(coll.gameObject.name))
                 return;
-            EnemyBehaviour eb = coll.gameObject.GetComponent<EnemyBehaviour>();
-            if (!eb.isDead)
+            EnemyBehaviour enemy = coll.gameObject.GetComponent<EnemyBehaviour>();
+            if (!enemy.isDead)
             {
                 float stunTime = 0.0f;
                 if (UnityEngine.Random.Range(0, 100) < dashStunChance)
@@ -113,8 +113,8 @@ public class BarbarianController : PlayerController
                 // range.
                 float hpperc = (maxHealth - healthPerHeart * 5.0f) / (healthPerHeart*10.0f);
                 float dmg = Mathf.Lerp(dashDamageOnMinHP, dashDamageOnMaxHP, hpperc);
-                Vector3 vec = (coll.gameObject.transform.position - transform.position).normalized * dashThrowback;
-                eb.GetDamage(dmg, vec, stunTime, true);
+                Vector3 throwDirection = (coll.gameObject.transform.position - transform.position).normalized * dashThrowback;
+                enemy.GetDamage(dmg, throwDirection, stunTime, true);
 
                 GetComponent<AudioSource>().PlayOneShot(dashHitSound);
             }
