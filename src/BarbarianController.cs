@@ -142,7 +142,7 @@ public class BarbarianController : PlayerController
     {
         // Recharge moves from the min-agility value to the max-agility value as agility goes from
         // 0 to 4, and Lerp clamps values beyond that.
-        return (Time.time - lastDashStartedTs > Mathf.Lerp(dashRechargeOnMinAgility, dashRechargeOnMaxAgility, (float)agility / 4.0f));
+        return (Time.time - lastDashStartedTs > Mathf.Lerp(dashRechargeOnMinAgility, dashRechargeOnMaxAgility, agility / 4.0f));
     }
 
     protected override void UseAbility()
