@@ -31,15 +31,14 @@ public class GameOverView : Singleton<GameOverView>
             gameOverInfoPanel.transform.FindChild("GameOver").gameObject.SetActive(true);
             gameOverInfoPanel.transform.FindChild("GameFinish").gameObject.SetActive(false);
 
-            GameObject killerText = gameOverInfoPanel.transform.FindChild("GameOver/KillerText").gameObject;
-            Text text = killerText.GetComponent<Text>();
+            Text killerText = gameOverInfoPanel.transform.FindChild("GameOver/KillerText").gameObject.GetComponent<Text>();
             if (killerName != string.Empty)
             {
-                text.text = "Killed by\n" + killerName + ".";
+                killerText.text = "Killed by\n" + killerName + ".";
             }
             else
             {
-                text.text = string.Empty;
+                killerText.text = string.Empty;
             }
 
 
@@ -91,7 +90,7 @@ public class GameOverView : Singleton<GameOverView>
                         break;
 
                     case "Player":
-                        text.text = "Killed by\n" + player.displayName;
+                        killerText.text = "Killed by\n" + player.displayName;
                         killerPortrait.sprite = player.portrait;
                         flavourText.text = "\"" + playerFlavour + "\"";
                         break;
