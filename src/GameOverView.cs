@@ -49,11 +49,11 @@ public class GameOverView : Singleton<GameOverView>
             GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
             foreach (GameObject enemy in enemies)
             {
-                EnemyBehaviour desc = enemy.GetComponent<EnemyBehaviour>();
-                if (desc.displayName == killerName)
+                EnemyBehaviour enemyBehaviour = enemy.GetComponent<EnemyBehaviour>();
+                if (enemyBehaviour.displayName == killerName)
                 {
-                    gameOverInfoPanel.transform.FindChild("GameOver/KillerPortrait").GetComponent<Image>().sprite = desc.portrait;
-                    gameOverInfoPanel.transform.FindChild("GameOver/FlavourText").GetComponent<Text>().text = "\"" + desc.GetFlavourText() + "\"";
+                    gameOverInfoPanel.transform.FindChild("GameOver/KillerPortrait").GetComponent<Image>().sprite = enemyBehaviour.portrait;
+                    gameOverInfoPanel.transform.FindChild("GameOver/FlavourText").GetComponent<Text>().text = "\"" + enemyBehaviour.GetFlavourText() + "\"";
                     isFoundGoodCause = true;
                     break;
                 }
