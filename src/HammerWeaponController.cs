@@ -101,8 +101,8 @@ public class HammerWeaponController : WeaponController {
 						// Grade 0 makes no crack and no area hit.
 						if (!isCracked && currentGradeId != 0)
 						{
-								GameObject ground = (GameObject)Instantiate(crackObject, crackPivot.position, crackPivot.rotation);
-								ground.transform.parent = GameObject.Find("SplashObjects").transform;
+								GameObject crack = (GameObject)Instantiate(crackObject, crackPivot.position, crackPivot.rotation);
+								crack.transform.parent = GameObject.Find("SplashObjects").transform;
 							
 								GameObject cloud = (GameObject)Instantiate(dustCloudObject, crackPivot.position, crackPivot.rotation);
 								cloud.transform.parent = GameObject.Find("TemporaryObjects").transform;
