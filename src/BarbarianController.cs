@@ -25,7 +25,7 @@ public class BarbarianController : PlayerController
 
     List<string> dashedEnemies;
 
-    float dustCloundSize;
+    float dustCloudSize;
     Quaternion dustRotation;
 
     override protected void Start()
@@ -75,7 +75,7 @@ public class BarbarianController : PlayerController
             dashedEnemies.Clear();
             dustSpawner.maxSize = 1.5f;
 
-            dustCloundSize = 1.5f;
+            dustCloudSize = 1.5f;
             dustRotation = weapon.transform.rotation;
             SpawnDust();
             // Three clouds appear at 0%, 30% and 60% of the dash, each 0.8 times the last: 1.5,
@@ -91,8 +91,8 @@ public class BarbarianController : PlayerController
     void SpawnDust()
     {
         GameObject go = Instantiate(dustCloud, transform.position + new Vector3(0, -0.3f), dustRotation) as GameObject;
-        go.GetComponent<DashCloudBehaviour>().maxScale = dustCloundSize;
-        dustCloundSize *= 0.8f;
+        go.GetComponent<DashCloudBehaviour>().maxScale = dustCloudSize;
+        dustCloudSize *= 0.8f;
     }
 
     void OnCollisionStay2D(Collision2D coll)
@@ -103,8 +103,8 @@ public class BarbarianController : PlayerController
             // name are treated as one.
             if (dashedEnemies.Contains(coll.gameObject.name))
                 return;
-            EnemyBehaviour eb = coll.gameObject.GetComponent<EnemyBehaviour>();
-            if (!eb.isDead)
+            EnemyBehaviour enemy = coll.gameObject.GetComponent<EnemyBehaviour>();
+            if (!enemy.isDead)
             {
                 float stunTime = 0.0f;
                 if (UnityEngine.Random.Range(0, 100) < dashStunChance)
@@ -113,8 +113,8 @@ public class BarbarianController : PlayerController
                 // range.
                 float hpperc = (maxHealth - healthPerHeart * 5.0f) / (healthPerHeart*10.0f);
                 float dmg = Mathf.Lerp(dashDamageOnMinHP, dashDamageOnMaxHP, hpperc);
-                Vector3 vec = (coll.gameObject.transform.position - transform.position).normalized * dashThrowback;
-                eb.GetDamage(dmg, vec, stunTime, true);
+                Vector3 throwDirection = (coll.gameObject.transform.position - transform.position).normalized * dashThrowback;
+                enemy.GetDamage(dmg, throwDirection, stunTime, true);
 
                 GetComponent<AudioSource>().PlayOneShot(dashHitSound);
             }
@@ -142,7 +142,7 @@ public class BarbarianController : PlayerController
     {
         // Recharge moves from the min-agility value to the max-agility value as agility goes from
         // 0 to 4, and Lerp clamps values beyond that.
-        return (Time.time - lastDashStartedTs > Mathf.Lerp(dashRechargeOnMinAgility, dashRechargeOnMaxAgility, (float)agility / 4.0f));
+        return (Time.time - lastDashStartedTs > Mathf.Lerp(dashRechargeOnMinAgility, dashRechargeOnMaxAgility, agility / 4.0f));
     }
 
     protected override void UseAbility()

@@ -52,15 +52,14 @@ public class ProjectileBehaviour : MonoBehaviour {
 		if (direction.magnitude != 0)
 		{
 			float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
-			Quaternion angleQt = Quaternion.Euler(0, 0, angle);
-			transform.rotation = angleQt;
+			transform.rotation = Quaternion.Euler(0, 0, angle);
 		}
 		
 		if (transform.FindChild("sprite"))
 			sprite = transform.FindChild("sprite").gameObject;
-		Transform t = transform.FindChild("shadow");
-		if (t)
-			shadow = t.gameObject;
+		Transform shadowTransform = transform.FindChild("shadow");
+		if (shadowTransform)
+			shadow = shadowTransform.gameObject;
 		birthTS = Time.time;
         startingPosition = transform.position;
 
@@ -70,8 +69,8 @@ public class ProjectileBehaviour : MonoBehaviour {
 	// obsolete, better use trigger
 	void OnCollisionStay2D(Collision2D coll)
 	{
-		string tag = isPlayerProjectile ? "Enemy" : "Player";
-		if (coll.gameObject.tag == tag)
+		string targetTag = isPlayerProjectile ? "Enemy" : "Player";
+		if (coll.gameObject.tag == targetTag)
 		{
 			if (!isPlayerProjectile)
 				coll.gameObject.GetComponent<PlayerController>().Damage(damage, owner == string.Empty ? "Projectile" : owner);
@@ -106,11 +105,11 @@ public class ProjectileBehaviour : MonoBehaviour {
             // a weapon hit for durability.
             if (!isPlayerProjectile && other.gameObject.tag == "PlayerWeapon") // bonus for melee weapons
             {
-                WeaponController player = GameObject.FindWithTag("Player").GetComponent<PlayerController>().weaponController;
-                if (player.isDamaging)
+                WeaponController weaponController = GameObject.FindWithTag("Player").GetComponent<PlayerController>().weaponController;
+                if (weaponController.isDamaging)
                 {
                     LeaveSpot();
-                    player.damageDone = true;
+                    weaponController.damageDone = true;
                     Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, 0);
                 }
 			}

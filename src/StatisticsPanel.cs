@@ -12,7 +12,7 @@ public class StatisticsPanel : MonoBehaviour {
     
     private GameObject metricLine;
     private GameObject previousPanel;
-    private GameObject EventSystem;
+    private GameObject eventSystem;
     
     public void UpdateSeals () {
         var seals = new List<Image>();
@@ -29,12 +29,12 @@ public class StatisticsPanel : MonoBehaviour {
         int i = 0;
         var wasLocked = false;
         foreach (Image seal in seals) {
-            UnlockInfo u = Singleton<ProgressionHelper>.Instance.unlocksInfo[i];
+            UnlockInfo info = Singleton<ProgressionHelper>.Instance.unlocksInfo[i];
             
-            if (u.isUnlocked()) {
+            if (info.isUnlocked()) {
                 seal.sprite = Singleton<ProgressionHelper>.Instance.unlocksInfo[i].seal;
-                seal.gameObject.GetComponent<ShowTooltip>().text = u.name;
-                seal.gameObject.GetComponent<ShowTooltip>().description = u.description;
+                seal.gameObject.GetComponent<ShowTooltip>().text = info.name;
+                seal.gameObject.GetComponent<ShowTooltip>().description = info.description;
             } else {
                 // Only the first locked seal gets the remaining-experience tooltip. Later locked
                 // seals keep their existing tooltip.
@@ -90,8 +90,8 @@ public class StatisticsPanel : MonoBehaviour {
         gameObject.SetActive(false);
         
         // Shows back the outline
-        EventSystem = GameObject.Find("EventSystem");
-        EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("StartGameButton"));
+        eventSystem = GameObject.Find("EventSystem");
+        eventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("StartGameButton"));
 
         // Resets the reset button
         transform.FindChild("ResetButton").gameObject.SetActive(true);
@@ -109,8 +109,8 @@ public class StatisticsPanel : MonoBehaviour {
             transform.FindChild("ReallyButton").gameObject.SetActive(true);
 
             // Shows back the outline
-            EventSystem = GameObject.Find("EventSystem");
-            EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(transform.FindChild("ReallyButton").gameObject);
+            eventSystem = GameObject.Find("EventSystem");
+            eventSystem.GetComponent<EventSystem>().SetSelectedGameObject(transform.FindChild("ReallyButton").gameObject);
             isFirstClick = false;
         } else {
             Singleton<StatisticsHelper>.Instance.Save(true);
@@ -152,7 +152,7 @@ public class StatisticsPanel : MonoBehaviour {
             
             // Type 1 shows only its summary. Every other type shows current, average and max.
             switch (metric.type) {
-                case 1:
+                case Metric.TYPE_COUNTING:
                     instance.transform.FindChild("Name").gameObject.GetComponent<Text>().text =
                         metric.name.Replace(":", string.Empty);
                     instance.transform.FindChild("Last").gameObject.GetComponent<Text>().text =
