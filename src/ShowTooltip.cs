@@ -27,9 +27,9 @@ public class ShowTooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 		StopHover();
     }
 
-	private void StartHover(Vector3 positionName) {
+	private void StartHover(Vector3 position) {
         // isInMenu selects which tooltip instance is used.
-        Singleton<MainMenu>.Instance.GetTooltip(isInMenu).ShowTooltip(text, description, positionName);
+        Singleton<MainMenu>.Instance.GetTooltip(isInMenu).ShowTooltip(text, description, position);
 	}
   
   	private void StopHover() {        
