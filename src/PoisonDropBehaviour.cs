@@ -41,8 +41,8 @@ public class PoisonDropBehaviour : MonoBehaviour {
 				{
 					// Fraction of the shrink period elapsed, for example 0.25 seconds past
 					// lifeTime gives 0.5 and half scale.
-					float tmp = (Time.time - (spawnedTS + lifeTime)) / 0.5f;
-					float newScale = Mathf.Lerp(1f, 0f, tmp);
+					float shrinkProgress = (Time.time - (spawnedTS + lifeTime)) / 0.5f;
+					float newScale = Mathf.Lerp(1f, 0f, shrinkProgress);
 					transform.localScale = new Vector3(newScale, newScale, newScale);
 				}
 			}
