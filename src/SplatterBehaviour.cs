@@ -18,13 +18,13 @@ public class SplatterBehaviour : MonoBehaviour {
 	void FixedUpdate () {
         // Bigger splatters run longer, e.g. maxSize 3 with modifier 1 lasts 1 second.
         realDuration = maxSize * durationModifier / 3;
-        float a = (Time.time - appearedTS) / realDuration;
-        transform.localScale = Vector3.Lerp(new Vector3(maxSize * 0.2f, maxSize * 0.2f, maxSize * 0.2f), new Vector3(maxSize * 1.2f, maxSize * 1.2f, maxSize * 1.2f), a);
-        if (a > 0.5f) {
+        float progress = (Time.time - appearedTS) / realDuration;
+        transform.localScale = Vector3.Lerp(new Vector3(maxSize * 0.2f, maxSize * 0.2f, maxSize * 0.2f), new Vector3(maxSize * 1.2f, maxSize * 1.2f, maxSize * 1.2f), progress);
+        if (progress > 0.5f) {
             // Alpha goes from 1 to 0 over the second half of the run.
-            float f = Mathf.Lerp(1f, 0f, (a - 0.5f) * 2);
+            float alpha = Mathf.Lerp(1f, 0f, (progress - 0.5f) * 2);
             Color col = GetComponent<SpriteRenderer>().color;
-            col.a = f;
+            col.a = alpha;
             GetComponent<SpriteRenderer>().color = col;
         }
     }
