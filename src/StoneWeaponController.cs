@@ -26,8 +26,8 @@ public class StoneWeaponController : SecondaryWeaponController
     {
         isLaunched = false;
         // Not clamped, so holding past chargeDuration moves the hand beyond chargePosition.
-        float delta = (Time.time - chargeStartedTS) / chargeDuration;
-        float xPos = Mathf.Lerp(restPosition, chargePosition, delta);
+        float progress = (Time.time - chargeStartedTS) / chargeDuration;
+        float xPos = Mathf.Lerp(restPosition, chargePosition, progress);
         hand.transform.localPosition = new Vector2(xPos, 0);
     }
 
@@ -43,10 +43,10 @@ public class StoneWeaponController : SecondaryWeaponController
             {
                 Launch();
             }
-            float delta = (Time.time - attackStartedTS) / (attackDuration / 3);
+            float progress = (Time.time - attackStartedTS) / (attackDuration / 3);
             // Lerping from the current position eases the hand toward utmostPosition, so it need
             // not reach it exactly.
-            float xPos = Mathf.Lerp(hand.transform.localPosition.x, utmostPosition, delta);
+            float xPos = Mathf.Lerp(hand.transform.localPosition.x, utmostPosition, progress);
             hand.transform.localPosition = new Vector2(xPos, 0);
         }
         else
@@ -55,9 +55,9 @@ public class StoneWeaponController : SecondaryWeaponController
             {
                 Launch();
             }
-            // e.g. attackDuration 0.9: at 0.6 s, delta = (0.6 - 0.3) / 0.6 = 0.5.
-            float delta = (Time.time - (attackStartedTS + attackDuration / 3)) / (attackDuration / 3 * 2);
-            float xPos = Mathf.Lerp(utmostPosition, restPosition, delta);
+            // e.g. attackDuration 0.9: at 0.6 s, progress = (0.6 - 0.3) / 0.6 = 0.5.
+            float progress = (Time.time - (attackStartedTS + attackDuration / 3)) / (attackDuration / 3 * 2);
+            float xPos = Mathf.Lerp(utmostPosition, restPosition, progress);
             hand.transform.localPosition = new Vector2(xPos, 0);
         }
     }
