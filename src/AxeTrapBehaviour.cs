@@ -10,8 +10,8 @@ public class AxeTrapBehaviour : TrapBehaviour {
 	
 	protected override void LaunchAction() {
 		GameObject trap = transform.FindChild("Trap").gameObject;
-		float xLaunched = Time.time - launchedTS;
-		float t = xLaunched / launchDuration;
+		float timeSinceLaunch = Time.time - launchedTS;
+		float t = timeSinceLaunch / launchDuration;
 		float rot;
 		if (!changedPosition) {
 			rot = Mathf.Lerp(0,270,t);
