@@ -45,7 +45,7 @@ public class DartBehaviour : MonoBehaviour {
 			EnemyBehaviour curEnemy = coll.gameObject.GetComponent<EnemyBehaviour>();
 			curEnemy.GetDamage(damageForEnemy,Vector3.zero,0,true);
 			curEnemy.ForceRun(1);
-			if (curEnemy.HasPerk(22)) {
+			if (curEnemy.HasPerk(PerkHelper.TRAP_HATER)) {
 				// The rage lasts damageForEnemy seconds from now.
 				curEnemy.forcedRageFinishTS = Time.time + damageForEnemy;
 			}
