@@ -64,7 +64,7 @@ public class RatBehaviour : EnemyBehaviour {
 			return;
 		}
 		
-		if (HasPerk(13)){
+		if (HasPerk(PerkHelper.SMOKE_BOMB)){
 			CheckSmokeBomb();
 		}
 	}
