@@ -57,7 +57,7 @@ public class SkeletonBehaviour : EnemyBehaviour {
 		
 		// Throws only at or beyond attackDistance, so throws never overlap melee range. lastThrow
 		// starts at 0, so the first throw is held back until throwReload seconds have passed.
-		if(!isStunned && !isBusy && isPlayerSeen && HasPerk(4) && (Time.time - lastThrow > throwReload) && toTarget.magnitude >= attackDistance){
+		if(!isStunned && !isBusy && isPlayerSeen && HasPerk(PerkHelper.BONETHROW) && (Time.time - lastThrow > throwReload) && toTarget.magnitude >= attackDistance){
 			ThrowBone();
 			lastThrow = Time.time;
 		}
