@@ -48,7 +48,7 @@ public abstract class TrapBehaviour : MonoBehaviour {
 		} else if (other.tag == "EnemyActivator" && !isActivated && Time.time > (launchFinishedTS + rechargeDuration)) {
 			EnemyBehaviour curEnemy = other.gameObject.GetComponentInParent<EnemyBehaviour>();
 			// Enemies with perk 11 and dead enemies do not set the trap off.
-			if (curEnemy.HasPerk(11) || curEnemy.isDead) {
+			if (curEnemy.HasPerk(PerkHelper.TRAPPER) || curEnemy.isDead) {
 				return;
 			}
 			activatedTS = Time.time;
