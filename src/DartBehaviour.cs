@@ -61,7 +61,7 @@ public class DartBehaviour : MonoBehaviour {
 			//Add a debuff depening on type
 			switch (type) {
 				case TYPE_POISON:
-					curPlayer.AddDOT("poison",DOTDuration,DOTInterval,DOTDamage,"Dart Trap");
+					curPlayer.AddDOT(DOT.DOT_ACID,DOTDuration,DOTInterval,DOTDamage,"Dart Trap");
 					break;
 				case TYPE_SLOWDOWN:
 					curPlayer.AddSpeedReduction(speedReduction,speedReductionDuration);
