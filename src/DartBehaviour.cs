@@ -82,7 +82,7 @@ public class DartBehaviour : MonoBehaviour {
 			if (weaponController.isDamaging) {
 				Destroy(gameObject);
 				weaponController.damageDone = true;
-				Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, 0);
+				Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, Metric.TYPE_DEFAULT);
 			}
 		}
 	}

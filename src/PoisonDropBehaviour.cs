@@ -55,7 +55,7 @@ public class PoisonDropBehaviour : MonoBehaviour {
 			PlayerController pc = other.gameObject.GetComponentInParent<PlayerController>();
 			if (Time.time < lastPlayerDamageTS + playerDamageDelay || pc.IsInvincible())
 				return;
-			Singleton<StatisticsHelper>.Instance.UpdateMetric("Stepped into poison", 1, 0);
+			Singleton<StatisticsHelper>.Instance.UpdateMetric("Stepped into poison", 1, Metric.TYPE_DEFAULT);
 			// An empty owner falls back to "Poison" as the damage source name.
 			pc.Damage(playerDamage, owner != string.Empty ? owner : "Poison");
 			lastPlayerDamageTS = Time.time;
