@@ -73,9 +73,9 @@ public class PauseMenu : MonoBehaviour {
 
 		string msg = "Stage ";
 		// Numbers 1 to 10 are written as Roman numerals; any other value shows "???".
-		int n = Singleton<StageHelper>.Instance.GetCurrentStageNumber(true);
+		int stageNumber = Singleton<StageHelper>.Instance.GetCurrentStageNumber(true);
 
-		switch(n) {
+		switch(stageNumber) {
 		case 1: {
 				msg += "I";
 				break;
