@@ -17,10 +17,10 @@ public class ControllableCameraBehaviour : MonoBehaviour {
 		}
 
 		if (isMoving) {
-			Vector3 pos = mouseOrigin - GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
+			Vector3 dragOffset = mouseOrigin - GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
 
-			transform.position = cameraOrigin + pos;
-			cameraOrigin += pos;
+			transform.position = cameraOrigin + dragOffset;
+			cameraOrigin += dragOffset;
 		}
 
 		if (Input.GetAxis("MouseWheel") < 0) {
