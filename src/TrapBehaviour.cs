@@ -107,9 +107,9 @@ public abstract class TrapBehaviour : MonoBehaviour {
 	}
 
 	//Enable or disable all child sprites
-	protected void SetSprites (bool val) {
+	protected void SetSprites (bool isEnabled) {
 		foreach (SpriteRenderer child in base.gameObject.GetComponentsInChildren<SpriteRenderer>()) {
-			child.enabled = val;
+			child.enabled = isEnabled;
 		}
 	}
 
