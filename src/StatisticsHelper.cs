@@ -41,10 +41,10 @@ public class Metric : IComparable<Metric> {
             return 1;
 		}
 
-		var p1 = MetricsHelper.Instance.GetPriority(name);
-		var p2 = MetricsHelper.Instance.GetPriority(compareMetric.name);
+		var priority = MetricsHelper.Instance.GetPriority(name);
+		var comparePriority = MetricsHelper.Instance.GetPriority(compareMetric.name);
 
-		return -p1.CompareTo(p2);
+		return -priority.CompareTo(comparePriority);
 	}
 }
 
