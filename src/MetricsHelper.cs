@@ -36,8 +36,7 @@ public class MetricsHelper : Singleton<MetricsHelper>
 			Start ();
 		// Names with a suffix after ":" such as "Killed by :X" collapse to the "Killed by :" key.
 		if (name.Contains (":")) {
-			string[] arr = name.Split (':');
-			name = arr [0] + ":";
+			name = name.Split (':') [0] + ":";
 		}
 		if (priority.ContainsKey (name)) {
 			return priority [name];
