@@ -23,9 +23,9 @@ public class GameConfigPanel : MonoBehaviour
     /// 0 picks Sir Bucket and 1 picks Ironbraids; any other value keeps the current player, and the
     /// game starts either way.
     /// </summary>
-    public void SelectCharacter(int n)
+    public void SelectCharacter(int characterIndex)
     {
-        switch (n)
+        switch (characterIndex)
         {
             case 0:
                 Singleton<GameConfig>.Instance.player = sirBucket;
