@@ -50,9 +50,9 @@ public class StageHelper : Singleton<StageHelper> {
 			if (stageNumber != lastExtraStage) {
 				lastExtraStage = stageNumber;
 
-				int rndTile = UnityEngine.Random.Range(0, TileSetHelper.Instance.tileSets.Length);
-				stages[stages.Length - 1].tileSetId = rndTile;
-				Debug.Log("Selected random TileSet: " + TileSetHelper.Instance.tileSets[rndTile].name);
+				int randomTileSetId = UnityEngine.Random.Range(0, TileSetHelper.Instance.tileSets.Length);
+				stages[stages.Length - 1].tileSetId = randomTileSetId;
+				Debug.Log("Selected random TileSet: " + TileSetHelper.Instance.tileSets[randomTileSetId].name);
 			} 
 			stageNumber = stages.Length - 1;
 		}
