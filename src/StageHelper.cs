@@ -61,8 +61,8 @@ public class StageHelper : Singleton<StageHelper> {
 	}
 
 	public void ChangeMusic() {
-		var currentTile = TileSetHelper.Instance.tileSets[GetCurrentStage().tileSetId];
-		var currentMusic = currentTile.music[UnityEngine.Random.Range(0, currentTile.music.Length)];
+		var currentTileSet = TileSetHelper.Instance.tileSets[GetCurrentStage().tileSetId];
+		var currentMusic = currentTileSet.music[UnityEngine.Random.Range(0, currentTileSet.music.Length)];
 
 		AmbientMusicPlayer.Instance.SetMusic(currentMusic);
 	}
