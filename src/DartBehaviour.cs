@@ -45,7 +45,7 @@ public class DartBehaviour : MonoBehaviour {
 			EnemyBehaviour curEnemy = coll.gameObject.GetComponent<EnemyBehaviour>();
 			curEnemy.GetDamage(damageForEnemy,Vector3.zero,0,true);
 			curEnemy.ForceRun(1);
-			if (curEnemy.HasPerk(22)) {
+			if (curEnemy.HasPerk(PerkHelper.TRAP_HATER)) {
 				// The rage lasts damageForEnemy seconds from now.
 				curEnemy.forcedRageFinishTS = Time.time + damageForEnemy;
 			}
@@ -61,7 +61,7 @@ public class DartBehaviour : MonoBehaviour {
 			//Add a debuff depening on type
 			switch (type) {
 				case TYPE_POISON:
-					curPlayer.AddDOT("poison",DOTDuration,DOTInterval,DOTDamage,"Dart Trap");
+					curPlayer.AddDOT(DOT.DOT_ACID,DOTDuration,DOTInterval,DOTDamage,"Dart Trap");
 					break;
 				case TYPE_SLOWDOWN:
 					curPlayer.AddSpeedReduction(speedReduction,speedReductionDuration);
@@ -82,7 +82,7 @@ public class DartBehaviour : MonoBehaviour {
 			if (weaponController.isDamaging) {
 				Destroy(gameObject);
 				weaponController.damageDone = true;
-				Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, 0);
+				Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, Metric.TYPE_DEFAULT);
 			}
 		}
 	}

@@ -48,7 +48,7 @@ public abstract class TrapBehaviour : MonoBehaviour {
 		} else if (other.tag == "EnemyActivator" && !isActivated && Time.time > (launchFinishedTS + rechargeDuration)) {
 			EnemyBehaviour curEnemy = other.gameObject.GetComponentInParent<EnemyBehaviour>();
 			// Enemies with perk 11 and dead enemies do not set the trap off.
-			if (curEnemy.HasPerk(11) || curEnemy.isDead) {
+			if (curEnemy.HasPerk(PerkHelper.TRAPPER) || curEnemy.isDead) {
 				return;
 			}
 			activatedTS = Time.time;
@@ -107,9 +107,9 @@ public abstract class TrapBehaviour : MonoBehaviour {
 	}
 
 	//Enable or disable all child sprites
-	protected void SetSprites (bool val) {
+	protected void SetSprites (bool isEnabled) {
 		foreach (SpriteRenderer child in base.gameObject.GetComponentsInChildren<SpriteRenderer>()) {
-			child.enabled = val;
+			child.enabled = isEnabled;
 		}
 	}
 
