@@ -31,7 +31,7 @@ public class DragonBehaviour : EnemyBehaviour
     protected override void Start()
     {
         startingPerks = new int[] { };
-        availablePerks = new int[] { 10, 8, 6, 1, 14, 16, 19, 21, 22 };
+        availablePerks = new int[] { PerkHelper.SHARP_EYED, PerkHelper.REGENERATION, PerkHelper.DOT_BLEED, PerkHelper.RAGE, PerkHelper.THROWBACK, PerkHelper.SLOW_DOWN, PerkHelper.UNSTOPABLE, PerkHelper.SMART_GUY, PerkHelper.TRAP_HATER };
 
         // Inspector values are mapped onto the shared base-class fields. This must happen before
         // base.Start(), which is expected to consume them.

@@ -266,7 +266,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		InvisibilityCheck ();
 
 		// Revive
-		if (HasPerk (9) && isDead && !Singleton<PortalBehaviour>.Instance.isActive && Time.time > lastDeathTS + reviveDelay) {
+		if (HasPerk (PerkHelper.REVIVAL) && isDead && !Singleton<PortalBehaviour>.Instance.isActive && Time.time > lastDeathTS + reviveDelay) {
 			Revive (false);
 		}
 
@@ -319,7 +319,7 @@ public class EnemyBehaviour : MonoBehaviour {
 
 		// Regeneration starts only after regenerationDelay seconds without damage and ticks once
 		// every regenerationPeriod.
-		if (HasPerk (8) && health < maxHealth && Time.time > lastDamageTakenTS + regenerationDelay &&
+		if (HasPerk (PerkHelper.REGENERATION) && health < maxHealth && Time.time > lastDamageTakenTS + regenerationDelay &&
 			Time.time > nextRegeneration) {
 
 			health += maxHealth * healthPercentPerRegeneration;
@@ -346,7 +346,7 @@ public class EnemyBehaviour : MonoBehaviour {
 			if (weaponController.isDamaging && !isEvading) {
 				// Perk 17 evasion needs at least 2.5 seconds since the last evasion and replaces
 				// the hit entirely, including its damage.
-				if (!isStunned && !isBusy && HasPerk(17) && Time.time - evasionStartedTS > 2.5f
+				if (!isStunned && !isBusy && HasPerk(PerkHelper.EVASION) && Time.time - evasionStartedTS > 2.5f
 					&& Random.Range(0, 100) < evasionChance) {
 					isEvading = true;
 					evasionStartedTS = Time.time;
@@ -375,7 +375,7 @@ public class EnemyBehaviour : MonoBehaviour {
 
 				ForceRun ();
 
-				if (HasPerk (22)) {
+				if (HasPerk (PerkHelper.TRAP_HATER)) {
 					// With perk 22 the rage lasts as many seconds as the trap damage dealt.
 					forcedRageFinishTS = Time.time + trapDamage;
 				}
@@ -481,7 +481,7 @@ public class EnemyBehaviour : MonoBehaviour {
 	protected virtual void InvisibilityCheck () {
 		float fullInvisTime = 0.5f;
 
-		if (HasPerk (0)) {
+		if (HasPerk (PerkHelper.STEALTH)) {
 			if (Time.time < visibilityChangedTS + fullInvisTime) {
 				foreach (SpriteRenderer spriteRen in spritesToHide) {
 					Color spriteColor = spriteRen.color;
@@ -517,11 +517,11 @@ public class EnemyBehaviour : MonoBehaviour {
 		// Perk 10 lets the monster spot the player from any distance, so its ray runs as far as the
 		// player instead of stopping at viewDistance. The mask covers layers 12 and 13, so only
 		// those layers can block or be seen.
-		if (HasPerk (10) || toTarget.magnitude <= viewDistance) {
+		if (HasPerk (PerkHelper.SHARP_EYED) || toTarget.magnitude <= viewDistance) {
 			 if (!playerController.isDead) {
 				int raycastMask = (1 << 12) | (1 << 13);
 				RaycastHit2D hit2D = Physics2D.Raycast(transform.position, toTarget, 
-					(HasPerk (10))? toTarget.magnitude : viewDistance, raycastMask);
+					(HasPerk (PerkHelper.SHARP_EYED))? toTarget.magnitude : viewDistance, raycastMask);
 				if (hit2D && hit2D.collider.gameObject.tag == "Player") {
 					lastSeenPlayerPosition = player.transform.position;
 					isLooking = false;
@@ -698,11 +698,11 @@ public class EnemyBehaviour : MonoBehaviour {
 			return;
 		}
 
-		if (HasPerk (14) && Random.Range (0, 100) < throwBackChance) {
+		if (HasPerk (PerkHelper.THROWBACK) && Random.Range (0, 100) < throwBackChance) {
 			Vector3 throwBack = player.transform.position - transform.position;
 			playerController.ThrowBack (throwBack, throwBackSpeed, throwBackDuration);
 			lastDamageEffectTS = Time.time;
-		} else if (HasPerk (16) && Random.Range (0, 100) < slowDownChance) {
+		} else if (HasPerk (PerkHelper.SLOW_DOWN) && Random.Range (0, 100) < slowDownChance) {
 			Vector3 throwBack = transform.position - player.transform.position;
 			playerController.ThrowBack (throwBack, 40f, .1f);
 			playerController.AddSpeedReduction (slowDownPenalty, slowDownDuration);
@@ -713,13 +713,13 @@ public class EnemyBehaviour : MonoBehaviour {
 	}
 
 	protected virtual void InflictDOTs() {
-		if (HasPerk (5) && Random.Range (0, 100) < DOTchance) {
+		if (HasPerk (PerkHelper.DOT_ACID) && Random.Range (0, 100) < DOTchance) {
 			// poison
 			playerController.AddDOT ("poison", DOTduration, DOTinterval, DOTdamage, displayName);
 			lastDamageEffectTS = Time.time;
 		}
 
-		if (HasPerk (6) && Random.Range (0, 100) < DOTchance) {
+		if (HasPerk (PerkHelper.DOT_BLEED) && Random.Range (0, 100) < DOTchance) {
 			// bleeding
 			playerController.AddDOT ("bleeding", DOTduration, DOTinterval, DOTdamage, displayName);
 			lastDamageEffectTS = Time.time;
@@ -934,7 +934,7 @@ public class EnemyBehaviour : MonoBehaviour {
 	}
 
 	protected virtual void DropPoison() {
-		if (HasPerk (2) && !isLooking) {
+		if (HasPerk (PerkHelper.POISONTRAIL) && !isLooking) {
 			float poisonDelay = poisonDropDelay;
 			// While walking without a forced run, poison is dropped five times less often.
 			if (isWandering && Time.time > runFinishTS) {
@@ -967,7 +967,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		} else {
 			// Perk 19 turns a stun into forced rage for the same duration instead of stunning.
 			if (stun > 0f) {
-				if (HasPerk (19)) {
+				if (HasPerk (PerkHelper.UNSTOPABLE)) {
 					forcedRageFinishTS = Time.time + stun;
 				} else {
 					SetStun (stun);
@@ -990,7 +990,7 @@ public class EnemyBehaviour : MonoBehaviour {
 				healthToSpawnSplash -= splashSpawnDamageYield;
 			}
 
-			if (HasPerk (1) && health <= maxHealth * enragedTreshold) {
+			if (HasPerk (PerkHelper.RAGE) && health <= maxHealth * enragedTreshold) {
 				isEnraged = true;
 				statusIcon.sprite = Singleton<AdditionalSpritesHelper>.Instance.icon_rage;
 			}
@@ -999,7 +999,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		// Perk 20 makes the monster immune to knockback. A hit while already flying adds its
 		// direction to the current one and extends the flight by the new throwBack magnitude,
 		// counted as seconds.
-		if (!HasPerk (20)) {
+		if (!HasPerk (PerkHelper.TOUGH_GUY)) {
 			if (selfThrowBackFinishTS > Time.time) {
 				selfThrowBackDirection = selfThrowBackDirection.normalized + (Vector2)throwBack.normalized;
 				selfThrowBackFinishTS = selfThrowBackFinishTS + throwBack.magnitude;
@@ -1072,7 +1072,7 @@ public class EnemyBehaviour : MonoBehaviour {
 
 			// Experience is kept for the next level only from normal deaths; revived monsters and
 			// bosses earn none. Perk 21 gives 1.5 times.
-			exp += (!HasPerk(21))? deathExp : deathExp * 1.5f;
+			exp += (!HasPerk(PerkHelper.SMART_GUY))? deathExp : deathExp * 1.5f;
 		}
 
 		Singleton <GameController>.Instance.EnemyDead ();
@@ -1151,7 +1151,7 @@ public class EnemyBehaviour : MonoBehaviour {
 			maxHealth *= bossHealthMultiplyer;
 		}
 
-		if (HasPerk (20)) {
+		if (HasPerk (PerkHelper.TOUGH_GUY)) {
 			maxHealth *= 1.2f;
 		}
 
@@ -1250,7 +1250,7 @@ public class EnemyBehaviour : MonoBehaviour {
 	}
 
 	protected virtual void SetVisibility(bool isVisible) {
-		if (!HasPerk (0)) {
+		if (!HasPerk (PerkHelper.STEALTH)) {
 			return;
 		}
 

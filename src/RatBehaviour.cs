@@ -37,7 +37,7 @@ public class RatBehaviour : EnemyBehaviour {
 
 	protected override void Start (){
 		startingPerks = new int[]{};
-		availablePerks = new int[]{10, 11, 6, 8, 0, 1, 13, 17, 21};
+		availablePerks = new int[]{PerkHelper.SHARP_EYED, PerkHelper.TRAPPER, PerkHelper.DOT_BLEED, PerkHelper.REGENERATION, PerkHelper.STEALTH, PerkHelper.RAGE, PerkHelper.SMOKE_BOMB, PerkHelper.EVASION, PerkHelper.SMART_GUY};
 
 		// Copied before base.Start() so the base setup uses these values.
 		DOTchance = woundChance;

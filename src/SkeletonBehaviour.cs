@@ -32,7 +32,7 @@ public class SkeletonBehaviour : EnemyBehaviour {
 	
 	protected override void Start (){
 		startingPerks = new int[]{};
-		availablePerks = new int[]{0, 4, 9, 14, 17, 19, 20, 22};
+		availablePerks = new int[]{PerkHelper.STEALTH, PerkHelper.BONETHROW, PerkHelper.REVIVAL, PerkHelper.THROWBACK, PerkHelper.EVASION, PerkHelper.UNSTOPABLE, PerkHelper.TOUGH_GUY, PerkHelper.TRAP_HATER};
 
 		// Copied before base.Start() so the base setup uses these values.
 		reviveDelay = revivalDelay;
