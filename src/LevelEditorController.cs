@@ -489,11 +489,11 @@ public class LevelEditorController : MonoBehaviour {
 	private int GetNewLevelID() {
 		int newLevelID = 1;
 		foreach (FileInfo levelFile in GetFilesInSaveFolder()) {
-			string[] filePathPure = levelFile.Name.Split('.');
+			string[] nameParts = levelFile.Name.Split('.');
 			// The new ID is one more than the largest number found, so IDs with gaps are not
 			// reused.
-			if (newLevelID <= int.Parse(filePathPure[0])) {
-				newLevelID = int.Parse(filePathPure[0]) + 1;
+			if (newLevelID <= int.Parse(nameParts[0])) {
+				newLevelID = int.Parse(nameParts[0]) + 1;
 			}
 		}
 		return newLevelID;
@@ -501,10 +501,10 @@ public class LevelEditorController : MonoBehaviour {
 
 	// Parses a file name and returns its level ID
 	private int GetLevelIDFromFile(FileInfo file) {
-		string[] filePathPure = file.Name.Split('.');
-		if (filePathPure.Length == 2 && filePathPure[1] == "drl") {
+		string[] nameParts = file.Name.Split('.');
+		if (nameParts.Length == 2 && nameParts[1] == "drl") {
 			// We got the level file
-			return int.Parse(filePathPure[0]);
+			return int.Parse(nameParts[0]);
 		}
 		// If not, returning 0
 		return 0;
@@ -528,8 +528,8 @@ public class LevelEditorController : MonoBehaviour {
 		FileInfo[] allFiles = new DirectoryInfo(GetSavePath()).GetFiles();
 		List<FileInfo> allLevels = new List<FileInfo>();
 		foreach (FileInfo curFile in allFiles) {
-			string[] filePathPure = curFile.Name.Split('.');
-			if (filePathPure.Length == 2 && filePathPure[1] == "drl") {
+			string[] nameParts = curFile.Name.Split('.');
+			if (nameParts.Length == 2 && nameParts[1] == "drl") {
 				// We got the level file
 				allLevels.Add(curFile);
 			}
