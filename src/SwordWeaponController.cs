@@ -13,7 +13,7 @@ public class SwordWeaponController : WeaponController {
 		
 		protected Quaternion leftChargedPosition;
 		
-		protected Quaternion rigthPosition;
+		protected Quaternion rightPosition;
 		
 		protected Quaternion rightChargedPosition;
 		
@@ -25,7 +25,7 @@ public class SwordWeaponController : WeaponController {
 		
 				leftPosition = Quaternion.Euler(0, 0, attackArk / 2);
 				leftChargedPosition = Quaternion.Euler(0, 0, (attackArk / 2) + chargeArk);
-				rigthPosition = Quaternion.Euler(0, 0, -attackArk / 2);
+				rightPosition = Quaternion.Euler(0, 0, -attackArk / 2);
 				rightChargedPosition = Quaternion.Euler(0, 0, -(attackArk / 2) - chargeArk);
 			
 				if (startOnLeft)
@@ -35,7 +35,7 @@ public class SwordWeaponController : WeaponController {
 				}
 				else
 				{
-						weapon.transform.localRotation = rigthPosition;
+						weapon.transform.localRotation = rightPosition;
 						isOnLeft = false;
 				}
 				
@@ -47,7 +47,7 @@ public class SwordWeaponController : WeaponController {
 			
 			// The sword swings from one side to the other and rests there, so each swing
 			// alternates direction.
-			Quaternion currentPosition = isOnLeft ? leftPosition : rigthPosition;
+			Quaternion currentPosition = isOnLeft ? leftPosition : rightPosition;
 			Quaternion currentChargedPosition = isOnLeft ? leftChargedPosition : rightChargedPosition;
 			weapon.transform.localRotation = Quaternion.Lerp(currentPosition, currentChargedPosition, progress);
 		}
@@ -60,13 +60,13 @@ public class SwordWeaponController : WeaponController {
 			
 			Quaternion currentChargedPosition = isOnLeft ? leftChargedPosition : rightChargedPosition;
 			// The swing ends on the opposite rest pose.
-			Quaternion currentUtmostPosition = isOnLeft ? rigthPosition : leftPosition;
+			Quaternion currentUtmostPosition = isOnLeft ? rightPosition : leftPosition;
 			weapon.transform.localRotation = Quaternion.Lerp(currentChargedPosition, currentUtmostPosition, progress);
 		}
 	
 		protected override void AfterAttackAction ()
 		{
-				Quaternion currentRestPosition = isOnLeft ? rigthPosition : leftPosition;
+				Quaternion currentRestPosition = isOnLeft ? rightPosition : leftPosition;
 				weapon.transform.localRotation = currentRestPosition;
 				// The side flips after every swing, whether or not it hit.
 				isOnLeft = !isOnLeft;
