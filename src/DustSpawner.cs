@@ -47,7 +47,7 @@ public class DustSpawner : MonoBehaviour
 		SetDustPerSecond(lowSpeedDPS);
 	}
 
-	public void SetDPSToNull()
+	public void SetDPSToZero()
 	{
 		SetDustPerSecond(0);
 	}

@@ -278,7 +278,7 @@ public class EnemyBehaviour : MonoBehaviour {
 				transform.Translate(selfThrowBackDirection.normalized * speed * 2 / 1000);
 				dustSpawner.SetDPSToHigh ();
 			}
-			dustSpawner.SetDPSToNull ();
+			dustSpawner.SetDPSToZero ();
 			return;
 		}
 
@@ -290,7 +290,7 @@ public class EnemyBehaviour : MonoBehaviour {
 			transform.Translate(selfThrowBackDirection.normalized * speed * 2 / 1000);
 			dustSpawner.SetDPSToHigh ();
 		} else if (isBusy || isStunned) {
-			dustSpawner.SetDPSToNull ();
+			dustSpawner.SetDPSToZero ();
 
 			if (isStunned && Time.time > stunFinishTS) {
 				isStunned = false;
@@ -558,7 +558,7 @@ public class EnemyBehaviour : MonoBehaviour {
 
 			}
 		} else {
-			dustSpawner.SetDPSToNull ();
+			dustSpawner.SetDPSToZero ();
 			AttackPlayer ();
 		}
 	}
@@ -746,7 +746,7 @@ public class EnemyBehaviour : MonoBehaviour {
 	}
 
 	protected virtual void LookAround() {
-		dustSpawner.SetDPSToNull ();
+		dustSpawner.SetDPSToZero ();
 
 		float rotTime = (!IsInRage()) ? 0.5f : 0.25f;
 		if (Time.time - lookingStartedTS < rotTime) {
@@ -1033,7 +1033,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		stunFinishTS = Time.time + stun;
 		isStunned = true;
 
-		dustSpawner.SetDPSToNull ();
+		dustSpawner.SetDPSToZero ();
 
 		DieOnTime stars = head.GetComponentInChildren <DieOnTime> ();
 		if (stars) {
@@ -1086,7 +1086,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		SetVisibility (true);
 
 		GetComponent <Animator> ().enabled = false;
-		dustSpawner.SetDPSToNull ();
+		dustSpawner.SetDPSToZero ();
 
 		isEnraged = false;
 		forcedRageFinishTS = 0f;

@@ -201,7 +201,7 @@ public class PlayerController : MonoBehaviour {
 				if (IsMoving()) {
 					dustSpawner.SetDPSToHigh();
 				} else {
-					dustSpawner.SetDPSToNull();
+					dustSpawner.SetDPSToZero();
 				}
 
                 AbilityCheck();
@@ -565,7 +565,7 @@ public class PlayerController : MonoBehaviour {
 		Destroy(weapon);
 		Destroy(secondaryWeapon);
 		Destroy(secondaryBackUpWeapon);
-		dustSpawner.SetDPSToNull();
+		dustSpawner.SetDPSToZero();
 
 		if (deadSprite) {
 			helmet.GetComponent<SpriteRenderer>().sprite = deadSprite;
