@@ -957,7 +957,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		health -= damage;
 		healthBar.SetCurrent (health);
 
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Damage inflicted", damage, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Damage inflicted", damage, Metric.TYPE_DEFAULT);
 
 		// Death is checked before stun and rage, so a killing blow never stuns. Knockback and
 		// flash still apply after Die.

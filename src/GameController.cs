@@ -95,7 +95,7 @@ public class GameController : Singleton<GameController>
         if (isGameLaunched && !isGameInitialized)
         {
             StatisticsHelper.Instance.Reset();
-            StatisticsHelper.Instance.UpdateMetric("Runs started", 1, 1);
+            StatisticsHelper.Instance.UpdateMetric("Runs started", 1, Metric.TYPE_COUNTING);
             isGameInitialized = true;
         }
 
@@ -247,7 +247,7 @@ public class GameController : Singleton<GameController>
         forceControlDisabling = false;
         gameFinished = false;
         StatisticsHelper.Instance.Reset();
-        StatisticsHelper.Instance.UpdateMetric("Runs started", 1, 1);
+        StatisticsHelper.Instance.UpdateMetric("Runs started", 1, Metric.TYPE_COUNTING);
 
         PortalBehaviour.Instance.Deactivate();
 

@@ -539,7 +539,7 @@ public class PlayerController : MonoBehaviour {
 			health -= dmg;
 		}
 		lastDamageTS = Time.time;
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Damage received", dmg, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Damage received", dmg, Metric.TYPE_DEFAULT);
 		if(!isDOTdamage) GetComponent<AudioSource>().PlayOneShot(painSounds[Random.Range(0, painSounds.Length)]);
 
 		if (health <= 0) {
@@ -557,7 +557,7 @@ public class PlayerController : MonoBehaviour {
 		lastDeathTS = Time.time;
 		splashSpawner.SpawnBigSplash();
 		// An empty killer name, the default for Damage, records no "Killed by" metric.
-		if(killer != string.Empty) Singleton<StatisticsHelper>.Instance.UpdateMetric("Killed by :" + killer, 1, 1);
+		if(killer != string.Empty) Singleton<StatisticsHelper>.Instance.UpdateMetric("Killed by :" + killer, 1, Metric.TYPE_COUNTING);
 		Singleton<GameController>.Instance.PlayerDead(killer);
 
 		// All three weapon objects are destroyed, so Update returns early on isDead before
@@ -692,7 +692,7 @@ public class PlayerController : MonoBehaviour {
         }
         potions--;
 		HealPercent (potionHeal);
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Potions drank", 1, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Potions drank", 1, Metric.TYPE_DEFAULT);
 		transform.FindChild("Sound_PotionDrink").gameObject.GetComponent<AudioSource>().Play();
 
 		// удаляем все DOT
@@ -722,7 +722,7 @@ public class PlayerController : MonoBehaviour {
 			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup", "healed");
 		}
 		// Only the health actually gained is recorded, after clamping at maxHealth.
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Health recovered", health - previousHealth, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Health recovered", health - previousHealth, Metric.TYPE_DEFAULT);
 		Singleton<RTInterface>.Instance.UpdateHearts();
 	}
 
@@ -752,7 +752,7 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	public void AddDOT(string type, float duration, float interval, float damage, string owner) {
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("DOTs received", 1, 0);
+		Singleton<StatisticsHelper>.Instance.UpdateMetric ("DOTs received", 1, Metric.TYPE_DEFAULT);
 		// Only one DOT per type exists; a repeat of the same type updates it instead of stacking a
 		// second icon.
 		if (CheckForDOTType(type)) {

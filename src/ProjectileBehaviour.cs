@@ -110,7 +110,7 @@ public class ProjectileBehaviour : MonoBehaviour {
                 {
                     LeaveSpot();
                     weaponController.damageDone = true;
-                    Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, 0);
+                    Singleton<StatisticsHelper>.Instance.UpdateMetric("Projectiles destroyed", 1, Metric.TYPE_DEFAULT);
                 }
 			}
 	}
